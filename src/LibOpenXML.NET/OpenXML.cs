@@ -1,6 +1,5 @@
 using cz.belletix.LibOpenXML;
 using cz.belletix.LibOpenXML.DocxElement;
-using cz.belletix.LibOpenXML.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1216,7 +1216,7 @@ namespace cz.belletix.OpenXML.LibXLSX
                 return;
             }
 
-            XmlNode xeElem = XmlDocSelectSingleNode(xeTcBorders, elem);
+            XmlNode xeElem = this.XmlDocSelectSingleNode(xeTcBorders, elem);
             if (xeElem != null)
             {
                 xeTcBorders.RemoveChild(xeElem);

@@ -253,7 +253,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
             {
                 oVAlignNode = XMLDocumentObject.CreateElement(TableCell.VAlignNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
                 oVAlignNode.Attributes.Append(XMLDocumentObject.CreateAttribute(TableCell.ColSpanAttribute, "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
-                oVAlignNode.Attributes[TableCell.ColSpanAttribute].Value = TableCell.GetWordVerticalAlignment(this.VerticalAlignment);
+                oVAlignNode.Attributes[TableCell.ColSpanAttribute].Value = this.GetWordVerticalAlignment(this.VerticalAlignment);
             }
             else
             {
@@ -264,7 +264,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
             oTableCellWidthNode.Attributes.Append(XMLDocumentObject.CreateAttribute("w", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
             oTableCellWidthNode.Attributes["type"].Value = "pct";
             oTableCellWidthNode.Attributes["w"].Value =
-                TableCell.GetPercentValue(this.ParentRow.GetCellWidthInPercent(this));
+                this.GetPercentValue(this.ParentRow.GetCellWidthInPercent(this));
 
             if (oColSpanNode != null)
             {
@@ -336,7 +336,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
             oPaddingNode.Attributes.Append(oXMLDocument.CreateAttribute("w", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
             oPaddingNode.Attributes.Append(oXMLDocument.CreateAttribute("type", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
 
-            oPaddingNode.Attributes["w"].Value = TableCell.GetWordUnitValue(intPadding);
+            oPaddingNode.Attributes["w"].Value = this.GetWordUnitValue(intPadding);
             oPaddingNode.Attributes["type"].Value = "dtx";
         }
 
