@@ -273,7 +273,7 @@ namespace cz.belletix.OpenXML.LibXLSX
         {
             int ipos = FN.LastIndexOf('/');
             ipos = ipos > 0 ? ipos : 0;
-            return FN.Insert(ipos + 1, "_rels\\") + ".rels";
+            return FN.Insert(ipos + 1, "_rels/") + ".rels";
         }
         private XmlNode FindStyle(string StyleName)
         {

@@ -115,7 +115,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             {
                 if (mRootWordRels == null)
                 {
-                    mRootWordRels = XmlFile(@"word\_rels\document.xml.rels");
+                    mRootWordRels = XmlFile(@"word/_rels/document.xml.rels");
                 }
 
                 return mRootWordRels;
@@ -134,7 +134,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             {
                 if (mRootFooterWordRels == null)
                 {
-                    mRootFooterWordRels = XmlFile(@"word\_rels\footnotes.xml.rels");
+                    mRootFooterWordRels = XmlFile(@"word/_rels/footnotes.xml.rels");
                 }
 
                 return mRootFooterWordRels;
@@ -153,7 +153,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             {
                 if (mRootWordFootnotes == null)
                 {
-                    mRootWordFootnotes = XmlFile(@"word\footnotes.xml");
+                    mRootWordFootnotes = XmlFile(@"word/footnotes.xml");
                 }
 
                 return mRootWordFootnotes;
@@ -1796,7 +1796,7 @@ namespace cz.belletix.OpenXML.LibXLSX
         {
             //get target link
             string target = docFrom.GetRelationshipTarget(IdRel);
-            var fi = new FileInfo(TempDirName + @"\word\" + target);
+            var fi = new FileInfo(TempDirName + @"/word/" + target);
 
             //updating Content Types
             CopyContentType(docFrom, fi.Extension.Replace(".", String.Empty));
@@ -1810,7 +1810,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             while (fi.Exists)
             {
                 uniqueName = name + i + fi.Extension;
-                fi = new FileInfo(TempDirName + @"\word\media\" + uniqueName);
+                fi = new FileInfo(TempDirName + @"/word/media/" + uniqueName);
                 i++;
             }
 
@@ -1829,7 +1829,7 @@ namespace cz.belletix.OpenXML.LibXLSX
         {
             //get target link
             string target = docFrom.GetRelationshipTarget(IdRel);
-            var fi = new FileInfo(TempDirName + @"\word\" + target);
+            var fi = new FileInfo(TempDirName + @"/word/" + target);
 
             //updating Content Types
             CopyContentType(docFrom, fi.Extension.Replace(".", String.Empty));
@@ -1843,7 +1843,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             while (fi.Exists)
             {
                 uniqueName = name + i + fi.Extension;
-                fi = new FileInfo(TempDirName + @"\word\media\" + uniqueName);
+                fi = new FileInfo(TempDirName + @"/word/media/" + uniqueName);
                 i++;
             }
 
@@ -1887,7 +1887,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             XmlNode rels3 = XmlDocSelectSingleNode(this.RootWordRels, @"/rr:Relationships");
             rels3.AppendChild(xCopy);
 
-            XmlDocWriteToFile(this.RootWordRels, @"word\_rels\document.xml.rels");
+            XmlDocWriteToFile(this.RootWordRels, @"word/_rels/document.xml.rels");
 
             return uniqueId;
         }
@@ -1922,7 +1922,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             XmlNode rels3 = XmlDocSelectSingleNode(this.RootFooterWordRels, @"/rr:Relationships");
             rels3.AppendChild(xCopy);
 
-            XmlDocWriteToFile(this.RootFooterWordRels, @"word\_rels\footnotes.xml.rels");
+            XmlDocWriteToFile(this.RootFooterWordRels, @"word/_rels/footnotes.xml.rels");
 
             return newIdRel;
         }
@@ -1959,7 +1959,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             XmlNode rels3 = XmlDocSelectSingleNode(this.RootWordFootnotes, @"/w:footnotes");
             rels3.AppendChild(xCopy);
 
-            XmlDocWriteToFile(this.RootWordFootnotes, @"word\footnotes.xml");
+            XmlDocWriteToFile(this.RootWordFootnotes, @"word/footnotes.xml");
 
             return newId;
         }
@@ -1989,7 +1989,7 @@ namespace cz.belletix.OpenXML.LibXLSX
 
             //updating Content Types for desired extension
             string target = xCopy.Attributes["Target"].Value;
-            FileInfo fi = new FileInfo(TempDirName + @"\word" + @"\" + target);
+            FileInfo fi = new FileInfo(TempDirName + @"/word" + @"/" + target);
             CopyContentType(docFrom, fi.Extension.Replace(".", string.Empty));
 
             //insert after last rel
@@ -1997,7 +1997,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             XmlNode rels3 = XmlDocSelectSingleNode(RootWordRels, @"/rr:Relationships");
             rels3.AppendChild(xCopy);
 
-            XmlDocWriteToFile(RootWordRels, @"word\_rels\document.xml.rels");
+            XmlDocWriteToFile(RootWordRels, @"word/_rels/document.xml.rels");
 
             return uniqueId;
         }
@@ -2013,8 +2013,8 @@ namespace cz.belletix.OpenXML.LibXLSX
 
         private string GetWordPartPath(string name)
         {
-            string baseDir = Path.GetFullPath(TempDirName + @"\word" + @"\");
-            string fullPath = Path.GetFullPath(TempDirName + @"\word" + @"\" + name);
+            string baseDir = Path.GetFullPath(TempDirName + @"/word" + @"/");
+            string fullPath = Path.GetFullPath(TempDirName + @"/word" + @"/" + name);
             if (!fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
             {
                 throw new ArgumentException("Part name points outside of the word folder.", "name");
@@ -2025,14 +2025,14 @@ namespace cz.belletix.OpenXML.LibXLSX
 
         private void SaveFileContent(string name, string wordSubfolder, byte[] data)
         {
-            var folder = new DirectoryInfo(TempDirName + @"\word\" + wordSubfolder);
+            var folder = new DirectoryInfo(TempDirName + @"/word/" + wordSubfolder);
             if (!folder.Exists)
             {
                 folder.Create();
             }
 
             BinaryWriter bw = new BinaryWriter(
-                    File.Open(TempDirName + @"\word" + @"\" + wordSubfolder + @"\" + name, FileMode.CreateNew));
+                    File.Open(TempDirName + @"/word" + @"/" + wordSubfolder + @"/" + name, FileMode.CreateNew));
             bw.Write(data);
             bw.Flush();
             bw.Close();
@@ -2060,7 +2060,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             xEl.Attributes.Append(a);
 
             xMainNode.AppendChild(xEl);
-            XmlDocWriteToFile(RootWordRels, @"word\_rels\document.xml.rels");
+            XmlDocWriteToFile(RootWordRels, @"word/_rels/document.xml.rels");
         }
 
         protected override void WriteData()

@@ -21,7 +21,7 @@ namespace cz.belletix.OpenXML {
         public OpenXML(string TemporaryDir, string TemplateDir, string TemplateName) {
             _Ticks = DateTime.Now.Ticks.ToString();
             _TemporaryDir = TemporaryDir;
-            FileInfo fi = new FileInfo(TemplateDir + @"\" + TemplateName);
+            FileInfo fi = new FileInfo(TemplateDir + @"/" + TemplateName);
             DirectoryInfo di = new DirectoryInfo(TemporaryDir);
             di.CreateSubdirectory(_Ticks);
             UnzipFile(fi.FullName, TempDirName);
@@ -31,7 +31,7 @@ namespace cz.belletix.OpenXML {
         public OpenXML(string TemporaryDir, byte[] FileContent) {
             _Ticks = DateTime.Now.Ticks.ToString();
             _TemporaryDir = TemporaryDir;
-            FileInfo fi = new FileInfo(TemporaryDir + @"\" + _Ticks + ".tmp");
+            FileInfo fi = new FileInfo(TemporaryDir + @"/" + _Ticks + ".tmp");
             BinaryWriter bw = new BinaryWriter(File.Open(fi.FullName, FileMode.Create));
             bw.Write(FileContent);
             bw.Flush();
@@ -147,12 +147,12 @@ namespace cz.belletix.OpenXML {
 
         protected XmlDocument XmlFile(string filename) {
             XmlDocument doc = new XmlDocument();
-            doc.Load(TempDirName + @"\" + filename);
+            doc.Load(TempDirName + @"/" + filename);
             return doc;
         }
 
         private string GetFullFilename(string filename) {
-            return TempDirName + @"\" + filename;
+            return TempDirName + @"/" + filename;
         }
 
         public byte[] GetOpenXMLFile() {
@@ -199,8 +199,8 @@ namespace cz.belletix.OpenXML {
         public string SessionID => _Ticks;
 
         protected abstract void WriteData();
-        protected string TempDirName => _TemporaryDir + @"\" + _Ticks;
-        private string FnOut => _TemporaryDir + @"\" + _Ticks + ".oxml";
+        protected string TempDirName => _TemporaryDir + @"/" + _Ticks;
+        private string FnOut => _TemporaryDir + @"/" + _Ticks + ".oxml";
         protected abstract XmlNamespaceManager GetOpenXmlNs(XmlNameTable nt);
     }
 }
