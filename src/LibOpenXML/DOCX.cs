@@ -941,11 +941,11 @@ namespace cz.belletix.OpenXML.LibXLSX
                 XmlNode newRow;
                 if (rowsAdded == rowCount - 1)
                 {
-                    newRow = trows[2];
+                    newRow = trows[Math.Min(2, rowCount - 1)];
                 }
                 else if (rowsAdded == rowCount - 2)
                 {
-                    newRow = trows[1];
+                    newRow = trows[Math.Min(1, rowCount - 2)];
                 }
                 else if (rowsAdded == 0)
                 {

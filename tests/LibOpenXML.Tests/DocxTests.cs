@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using System.Xml;
 using cz.belletix.OpenXML.LibXLSX;
 using Xunit;
@@ -22,6 +25,38 @@ namespace LibOpenXML.Tests
             Assert.Contains("first", oDocument.InnerText);
             Assert.Contains("second", oDocument.InnerText);
             Assert.Contains("Hello #NAME#", oDocument.InnerText);
+        }
+
+        private static DataTable Data(int intRows)
+        {
+            DataTable oData = new DataTable();
+            oData.Columns.Add("c1");
+            oData.Columns.Add("c2");
+            oData.Columns.Add("c3");
+            for (int intI = 1; intI <= intRows; intI++)
+            {
+                oData.Rows.Add("a" + intI, "b" + intI, "c" + intI);
+            }
+            return oData;
+        }
+
+        private static List<string> InsertedTableRows(DOCX oDocx)
+        {
+            XmlDocument oDocument = Templates.Part(oDocx.GetOpenXMLFile(), "word/document.xml");
+            XmlNode oTable = oDocument.SelectSingleNode("//w:p[w:r/w:t='#TABLE#']/preceding-sibling::w:tbl[1]", Templates.Ns(oDocument));
+            return oTable.SelectNodes("w:tr", Templates.Ns(oDocument)).Cast<XmlNode>().Select(oRow => oRow.InnerText).ToList();
+        }
+
+        [Theory]
+        [InlineData(1, false, new[] { "a1b1c1" })]
+        [InlineData(1, true, new[] { "c1c2c3", "a1b1c1" })]
+        [InlineData(2, false, new[] { "a1b1c1", "a2b2c2" })]
+        public void AddTableFillsTheRowsThatStayForFewerThanThreeRows(int intRows, bool bHeader, string[] arrExpected)
+        {
+            DOCX oDocx = Templates.OpenDocx();
+            oDocx.AddTable("TPL", "TABLE", Data(intRows), bHeader);
+
+            Assert.Equal(arrExpected, InsertedTableRows(oDocx));
         }
     }
 }
