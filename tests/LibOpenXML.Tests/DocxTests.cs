@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Xml;
+using cz.belletix.LibOpenXML.DocxElement;
 using cz.belletix.OpenXML.LibXLSX;
 using Xunit;
 
@@ -57,6 +58,22 @@ namespace LibOpenXML.Tests
             oDocx.AddTable("TPL", "TABLE", Data(intRows), bHeader);
 
             Assert.Equal(arrExpected, InsertedTableRows(oDocx));
+        }
+
+        [Fact]
+        public void BookmarksOfDataFieldsAreReadLikeAnyOther()
+        {
+            DOCX oDocx = Templates.OpenDocx();
+            cz.belletix.LibOpenXML.DocxElement.Paragraph oParagraph = new cz.belletix.LibOpenXML.DocxElement.Paragraph { Text = "Name: [D1]", DocumentItemId = 5 };
+            oParagraph.DataFields = new List<DataFieldText> { new DataFieldText { Name = "[D1]", Id = 4, Text = "Jan", DocumentItemId = 5 } };
+            oDocx.CreateParagraph("PM", oParagraph);
+
+            Assert.True(oDocx.CheckBookmarks(new[] { "BM", "[D1]" }));
+            Assert.Equal(2, oDocx.GetBookmarkNodes("BM").Count);
+            XmlDocument oDocument = Templates.Part(oDocx.GetOpenXMLFile(), "word/document.xml");
+            XmlNamespaceManager oNs = Templates.Ns(oDocument);
+            Assert.NotNull(oDocument.SelectSingleNode("//w:bookmarkStart[@w:name='[D1]' and @w:id='4']", oNs));
+            Assert.NotNull(oDocument.SelectSingleNode("//w:bookmarkEnd[@w:id='4']", oNs));
         }
     }
 }

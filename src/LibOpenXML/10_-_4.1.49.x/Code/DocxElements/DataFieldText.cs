@@ -47,11 +47,11 @@ namespace cz.belletix.LibOpenXML.DocxElement
         public void CreateWordDataFieldTextNode(XmlDocument XMLDocumentObject, ref XmlNode ParagraphNode)
         {
             XmlNode oBookmarkEndNode = XMLDocumentObject.CreateElement(BookmarkEndNode, Word2006XMLNs);
-            oBookmarkEndNode.AppendNewAttribute(XMLDocumentObject, IdAttribute, Id.ToString(), Word2006XMLNs);
+            oBookmarkEndNode.AppendNewAttribute(XMLDocumentObject, "w:" + IdAttribute, Id.ToString(), Word2006XMLNs);
 
             XmlNode oBookmarkStartNode = XMLDocumentObject.CreateElement(BookmarkStartNode, Word2006XMLNs);
-            oBookmarkStartNode.AppendNewAttribute(XMLDocumentObject, NameAttribute, Name, Word2006XMLNs);
-            oBookmarkStartNode.AppendNewAttribute(XMLDocumentObject, IdAttribute, Id.ToString(), Word2006XMLNs);
+            oBookmarkStartNode.AppendNewAttribute(XMLDocumentObject, "w:" + NameAttribute, Name, Word2006XMLNs);
+            oBookmarkStartNode.AppendNewAttribute(XMLDocumentObject, "w:" + IdAttribute, Id.ToString(), Word2006XMLNs);
 
             XmlNode oCalculateOnExitNode = XMLDocumentObject.CreateElement(CalculateOnExitNode, Word2006XMLNs);
             oCalculateOnExitNode.AppendNewAttribute(XMLDocumentObject, ValueAttribute, "0", Word2006XMLNs);
