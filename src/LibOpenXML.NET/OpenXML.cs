@@ -323,8 +323,8 @@ namespace cz.belletix.OpenXML.LibXLSX
         public static string IntToColumn(int value)
         {
             value--; // we must start from zero because of ASCII value for 'A'
-            int i1 = (value / 26) / 26; // does the column name have 3 letters?
-            int i2 = (value / 26) % 26; // character for column name must be NULL if there are only 2 characters in the column name
+            int i1 = (value / 26 - 1) / 26; // does the column name have 3 letters?
+            int i2 = (value / 26 - 1) % 26 + 1; // character for column name must be NULL if there are only 2 characters in the column name
             int i3 = (value % 26) + 1;
             char ch1 = (char)(i1 > 0 ? i1 + 64 : 32); // if there is some value the convert it to an Ascii value otherwise set it to 'space'
             char ch2 = (char)(i2 > 0 ? i2 + 64 : 32); // the same for the second 'letter'

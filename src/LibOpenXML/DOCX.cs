@@ -867,6 +867,16 @@ namespace cz.belletix.OpenXML.LibXLSX
                             xeR.AppendChild(br);
                         }
 
+                        // page break
+                        if (t.pageBreakAfter)
+                        {
+                            XmlElement pb = XdDocument.CreateElement("w:br", NS_W);
+                            XmlAttribute brTypeColumn = XdDocument.CreateAttribute("type", NS_W);
+                            brTypeColumn.Value = "page";
+                            pb.Attributes.Append(brTypeColumn);
+                            xeR.AppendChild(pb);
+                        }
+
                         //add to pm paragraph
                         xnPmClone.AppendChild(xeR);
                     }

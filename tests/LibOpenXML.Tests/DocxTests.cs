@@ -75,5 +75,33 @@ namespace LibOpenXML.Tests
             Assert.NotNull(oDocument.SelectSingleNode("//w:bookmarkStart[@w:name='[D1]' and @w:id='4']", oNs));
             Assert.NotNull(oDocument.SelectSingleNode("//w:bookmarkEnd[@w:id='4']", oNs));
         }
+
+        private static DOCX.Paragraph2 Rich(string strStyle, params DOCX.Text2[] arrTexts)
+        {
+            return new DOCX.Paragraph2 { StyleName = strStyle, Rows = new[] { new DOCX.Row2 { Texts = arrTexts, tabAfter = true } } };
+        }
+
+        // D5
+        [Fact]
+        public void AddText2WritesRunsWithStylesAndBreaks()
+        {
+            DOCX oDocx = Templates.OpenDocx();
+            oDocx.AddText2("PM", Rich("Heading1",
+                new DOCX.Text2 { TextContent = "one", StyleName = "Strong", bold = true, italic = true, underline = true, pageBreakBefore = true, columnBreakBefore = true },
+                new DOCX.Text2 { TextContent = " two ", StyleName = "EmphasisChar", preserveSpace = true, breakAfter = true, columnBreakAfter = true, pageBreakAfter = true }));
+            XmlDocument oDocument = Templates.Part(oDocx.GetOpenXMLFile(), "word/document.xml");
+            XmlNamespaceManager oNs = Templates.Ns(oDocument);
+            XmlNode oParagraph = oDocument.SelectSingleNode("//w:p[w:pPr/w:pStyle/@w:val='Heading1']", oNs);
+            XmlNodeList oRuns = oParagraph.SelectNodes("w:r", oNs);
+
+            Assert.NotNull(oParagraph.SelectSingleNode("w:pPr/w:pageBreakBefore", oNs));
+            Assert.Equal("StrongChar", oRuns[0].SelectSingleNode("w:rPr/w:rStyle/@w:val", oNs).Value);
+            Assert.Equal(new[] { "b", "i", "u" }, oRuns[0].SelectNodes("w:rPr/*[position() > 1]", oNs).Cast<XmlNode>().Select(oNode => oNode.LocalName));
+            Assert.Equal("column", oRuns[0].SelectSingleNode("w:br/@w:type", oNs).Value);
+            Assert.Equal("EmphasisChar", oRuns[1].SelectSingleNode("w:rPr/w:rStyle/@w:val", oNs).Value);
+            Assert.Equal("preserve", oRuns[1].SelectSingleNode("w:t/@xml:space", oNs).Value);
+            Assert.Equal(new[] { "", "column", "page" }, oRuns[1].SelectNodes("w:t/following-sibling::w:br", oNs).Cast<XmlNode>().Select(oNode => oNode.Attributes.Count == 0 ? "" : oNode.Attributes[0].Value));
+            Assert.NotNull(oRuns[2].SelectSingleNode("w:tab", oNs));
+        }
     }
 }

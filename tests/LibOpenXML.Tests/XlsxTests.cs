@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml;
 using cz.belletix.OpenXML.LibXLSX;
 using Xunit;
@@ -28,6 +29,19 @@ namespace LibOpenXML.Tests
             XmlDocument oShared = Templates.Part(abSaved, "xl/sharedStrings.xml");
             int intIndex = int.Parse(oCell.InnerText);
             Assert.Equal("hello", oShared.SelectNodes("//x:si", oNs)[intIndex].InnerText);
+        }
+
+        // X5
+        [Fact]
+        public void ColumnNamesAndNumbersAreInverses()
+        {
+            string[] arrNames = { "A", "Z", "AA", "AZ", "BA", "ZA", "ZZ", "AAA", "AZZ", "ZZZ" };
+            int[] arrNumbers = { 1, 26, 27, 52, 53, 677, 702, 703, 1378, 18278 };
+
+            Assert.Equal(arrNumbers, arrNames.Select(XLSX.ColumnToInt));
+            Assert.Equal(arrNames, arrNumbers.Select(XLSX.IntToColumn));
+            Assert.All(Enumerable.Range(1, 18278), intI => Assert.Equal(intI, XLSX.ColumnToInt(XLSX.IntToColumn(intI))));
+            Assert.True(XLSX.CompareColumns("AA", "Z") > 0);
         }
     }
 }
