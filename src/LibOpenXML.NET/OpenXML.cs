@@ -279,7 +279,7 @@ namespace cz.belletix.OpenXML.LibXLSX
         {
             if (!this.StyleCache.ContainsKey(StyleName))
             {
-                this.StyleCache[StyleName] = this.XmlDocSelectSingleNode(XdStyles, "/main:worksheet/main:sheetData//main:c[@t=\"s\"][main:v=\"" + SdSharedStrings[StyleName] + "\"]");
+                this.StyleCache[StyleName] = !SdSharedStrings.ContainsKey(StyleName) ? null : this.XmlDocSelectSingleNode(XdStyles, "/main:worksheet/main:sheetData//main:c[@t=\"s\"][main:v=\"" + SdSharedStrings[StyleName] + "\"]");
             }
             return StyleCache[StyleName];
         }

@@ -1,19 +1,14 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using cz.belletix.LibOpenXML.DocxElement;
+using cz.belletix.OpenXML.LibXLSX;
 using Xunit;
 
 namespace LibOpenXML.Tests
 {
     public class DocxElementTests
     {
-        private static XmlNamespaceManager Ns(XmlDocument oDocument)
-        {
-            XmlNamespaceManager oNs = new XmlNamespaceManager(oDocument.NameTable);
-            oNs.AddNamespace("w", Document.WordMainXmlNsUri);
-            return oNs;
-        }
-
         // D8
         [Fact]
         public void TableBuildsWordTableWithRowsAndCells()
@@ -33,7 +28,7 @@ namespace LibOpenXML.Tests
 
             Assert.True(oTable.CheckFormatAndContent());
             XmlNode oNode = oDocument.AppendChild(oTable.CreateWordTableNode(oDocument));
-            XmlNamespaceManager oNs = Ns(oDocument);
+            XmlNamespaceManager oNs = Templates.Ns(oDocument);
 
             Assert.Equal("single", oNode.SelectSingleNode("w:tblPr/w:tblBorders/w:top/@w:val", oNs).Value);
             Assert.Equal(2, oNode.SelectNodes("w:tblGrid/w:gridCol", oNs).Count);
@@ -49,6 +44,52 @@ namespace LibOpenXML.Tests
 
             oTable.ColumnWidthsInPercent.Add(10);
             Assert.False(oTable.CheckFormatAndContent());
+        }
+
+        [Fact]
+        public void ParagraphSplitsMarkupIntoRunsAndTakesOnlyFieldsOfItsItem()
+        {
+            XmlDocument oDocument = new XmlDocument();
+            Paragraph oParagraph = new Paragraph
+            {
+                Text = "[I]it[U]under[X]plain[D1]",
+                DocumentItemId = 1,
+                DataFields = new List<DataFieldText> { new DataFieldText { Name = "[D1]", Id = 1, DocumentItemId = 2 } }
+            };
+            XmlNode oNode = oParagraph.CreateWordParagraphNode(oDocument);
+            XmlNamespaceManager oNs = Templates.Ns(oDocument);
+
+            Assert.Equal(new[] { "", "i", "u", "", "" }, oNode.SelectNodes("w:r", oNs).Cast<XmlNode>().Select(oRun => string.Concat(oRun.SelectNodes("w:rPr/*", oNs).Cast<XmlNode>().Select(oChild => oChild.LocalName))));
+            Assert.Equal("itunderplain", oNode.InnerText);
+            Assert.Null(oNode.SelectSingleNode("w:bookmarkStart", oNs));
+
+            oParagraph.Text = "no markup";
+            Assert.Equal("no markup", oParagraph.CreateWordParagraphNode(oDocument).SelectSingleNode("w:r/w:t", oNs).InnerText);
+        }
+
+        // E1
+        [Fact]
+        public void ExtendedMethodesAppendAttributesAndFindFieldsAndNodes()
+        {
+            XmlDocument oDocument = new XmlDocument();
+            XmlNode oParagraph = oDocument.AppendChild(oDocument.CreateElement("w:p", Document.WordMainXmlNsUri));
+            XmlNode oRun = oParagraph.AppendChild(oDocument.CreateElement("w:r", Document.WordMainXmlNsUri));
+            oParagraph.AppendNewAttribute(oDocument, "plain", "1");
+            oParagraph.AppendNewAttribute(oDocument, "w:rsidR", "2", Document.WordMainXmlNsUri);
+
+            Assert.Equal("1", oParagraph.Attributes["plain"].Value);
+            Assert.Equal(Document.WordMainXmlNsUri, oParagraph.Attributes["w:rsidR"].NamespaceURI);
+            Assert.Same(oRun, this.XmlDocSelectSingleNode(oParagraph, "w:r"));
+            Assert.Equal(Document.VecotrMarkupLanguageUri, this.GetOpenXmlNsManager(oDocument.NameTable).LookupNamespace("v"));
+
+            List<TextField> lstTextFields = new List<TextField> { new TextField { Id = 1, Name = "[A]", DocumentItemId = 1 }, new TextField { Id = 2, Name = "[A]", DocumentItemId = 2 } };
+            Assert.Equal(2, lstTextFields.GetTextFieldByName("[A]", 2).Id);
+            Assert.Equal(1, lstTextFields.GetTextFieldById(1).DocumentItemId);
+            Assert.Null(lstTextFields.GetTextFieldById(3));
+            List<DataFieldText> lstDataFields = new List<DataFieldText> { new DataFieldText { Id = 1, Name = "[A]", DocumentItemId = 1 }, new DataFieldText { Id = 2, Name = "[A]", DocumentItemId = 2 } };
+            Assert.Equal(1, lstDataFields.GetDataFieldTextByName("[A]", 1).Id);
+            Assert.Equal(2, lstDataFields.GetDataFieldTextById(2).DocumentItemId);
+            Assert.Null(lstDataFields.GetDataFieldTextByName("[B]", 1));
         }
     }
 }

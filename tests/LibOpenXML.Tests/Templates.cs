@@ -28,22 +28,31 @@ namespace LibOpenXML.Tests
             return new XLSX(NewTempDir(), Folder, "Example.xlsx");
         }
 
-        public static XmlDocument Part(byte[] abPackage, string strPartName)
+        public static byte[] Bytes(byte[] abPackage, string strPartName)
         {
             using (ZipArchive oZip = new ZipArchive(new MemoryStream(abPackage)))
+            using (MemoryStream oStream = new MemoryStream())
             {
                 ZipArchiveEntry oEntry = oZip.GetEntry(strPartName);
                 if (oEntry == null)
                 {
                     return null;
                 }
-                XmlDocument oDocument = new XmlDocument();
-                using (Stream oStream = oEntry.Open())
-                {
-                    oDocument.Load(oStream);
-                }
-                return oDocument;
+                oEntry.Open().CopyTo(oStream);
+                return oStream.ToArray();
             }
+        }
+
+        public static XmlDocument Part(byte[] abPackage, string strPartName)
+        {
+            byte[] abPart = Bytes(abPackage, strPartName);
+            if (abPart == null)
+            {
+                return null;
+            }
+            XmlDocument oDocument = new XmlDocument();
+            oDocument.Load(new MemoryStream(abPart));
+            return oDocument;
         }
 
         public static XmlNamespaceManager Ns(XmlDocument oDocument)
@@ -61,9 +70,9 @@ namespace LibOpenXML.Tests
             return oNs;
         }
 
-        public static string Document(DOCX oDocx)
+        public static XmlDocument SavedDocument(DOCX oDocx)
         {
-            return Part(oDocx.GetOpenXMLFile(), "word/document.xml").DocumentElement.OuterXml;
+            return Part(oDocx.GetOpenXMLFile(), "word/document.xml");
         }
     }
 }
