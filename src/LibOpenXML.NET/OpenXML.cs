@@ -177,7 +177,7 @@ namespace cz.belletix.OpenXML.LibXLSX
                 string sheetName = n.Attributes["name"].Value;
                 DicSheets[sheetName] = this.XmlFile(this.GetSpreadSheetFN(sheetName));
             }
-            if (DicSheets["Styles"] == null)
+            if (!DicSheets.ContainsKey("Styles"))
             {
                 throw (new System.Exception("Nenalezen list Styles"));
             }
@@ -434,7 +434,7 @@ namespace cz.belletix.OpenXML.LibXLSX
                         xnSiT.InnerText = val;
                         xnSi.AppendChild(xnSiT);
                         XmlDocSelectSingleNode(XdShared, "/main:sst").AppendChild(xnSi);
-                        SdSharedStrings[val] = SdSharedStrings.Count.ToString();
+                        SdSharedStrings[val] = (xnSi.ParentNode.ChildNodes.Count - 1).ToString();
                     }
                     XmlNode xnSiV = xd.CreateElement("v", XLSX.NS_MAIN);
                     xnSiV.InnerText = SdSharedStrings[val];
@@ -471,7 +471,8 @@ namespace cz.belletix.OpenXML.LibXLSX
                 xcount = xd.CreateAttribute("count");
                 xcount.Value = "0";
                 xnMerge.Attributes.Append(xcount);
-                xd.DocumentElement.AppendChild(xnMerge);
+                // mergeCells stands right after sheetData and the elements that the schema puts before it
+                xd.DocumentElement.InsertAfter(xnMerge, XmlDocSelectSingleNodeNoCache(xd, "/main:worksheet/*[self::main:sheetData or self::main:sheetCalcPr or self::main:sheetProtection or self::main:protectedRanges or self::main:scenarios or self::main:autoFilter or self::main:sortState or self::main:dataConsolidate or self::main:customSheetViews][last()]"));
             }
             else
             {

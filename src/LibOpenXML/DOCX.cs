@@ -763,7 +763,7 @@ namespace cz.belletix.OpenXML.LibXLSX
                             var bookmarkNodes = this.GetBookmarkNodes(t.bookmarkBefore);
                             foreach (var n in bookmarkNodes)
                             {
-                                xeR.AppendChild(n as XmlNode);
+                                xeR.AppendChild(CopyNode(XdDocument, n as XmlNode));
                             }
                         }
 
@@ -847,7 +847,7 @@ namespace cz.belletix.OpenXML.LibXLSX
                             var bookmarkNodes = this.GetBookmarkNodes(t.bookmarkAfter);
                             foreach (var n in bookmarkNodes)
                             {
-                                xeR.AppendChild(n as XmlNode);
+                                xeR.AppendChild(CopyNode(XdDocument, n as XmlNode));
                             }
                         }
 
@@ -1389,7 +1389,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             }
 
             XmlNode table = text.ParentNode;
-            while (table.Name != "w:tr")
+            while (table != null && table.Name != "w:tr")
             {
                 table = table.ParentNode;
             }
@@ -1406,7 +1406,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             }
 
             XmlNode table = text.ParentNode;
-            while (table.Name != "w:tr")
+            while (table != null && table.Name != "w:tr")
             {
                 table = table.ParentNode;
             }
@@ -1467,6 +1467,11 @@ namespace cz.belletix.OpenXML.LibXLSX
                     bookmark = n;
                     break;
                 }
+            }
+
+            if (bookmark == null)
+            {
+                throw new Exception("Bookmark not found!");
             }
 
             XmlNode previousParagraph = bookmark.ParentNode;
@@ -1550,6 +1555,11 @@ namespace cz.belletix.OpenXML.LibXLSX
                     bookmark = n;
                     break;
                 }
+            }
+
+            if (bookmark == null)
+            {
+                throw new Exception("Bookmark not found!");
             }
 
             XmlNode previousParagraph = bookmark.ParentNode;
@@ -1955,12 +1965,12 @@ namespace cz.belletix.OpenXML.LibXLSX
             XmlNode xCopy = CopyNode(this.RootWordFootnotes, xFn);
             xCopy.Attributes["w:id"].Value = newId;
 
-            XmlNodeList footNodeList = XmlDocSelectNodes(xFn, "//w:hyperlink");
+            XmlNodeList footNodeList = XmlDocSelectNodes(xFn, ".//w:hyperlink");
             XmlAttribute a = null;
-            if (footNodeList != null && footNodeList.Count > 0)
+            foreach (XmlNode xnHyperlink in footNodeList)
             {
                 //copy hyperlinks in the original footnote
-                a = footNodeList[0].Attributes["r:id"];
+                a = xnHyperlink.Attributes["r:id"];
                 CopyFooternoteHyperlink(docFrom, a.Value, a.Value);
             }
 

@@ -39,6 +39,7 @@ namespace LibOpenXML.Tests
             Assert.Equal("center", oCells[0].SelectSingleNode("w:tcPr/w:vAlign/@w:val", oNs).Value);
             Assert.Equal("16", oCells[1].SelectSingleNode("w:tcPr/w:tcBorders/w:top/@w:sz", oNs).Value);
             Assert.Equal("24", oCells[1].SelectSingleNode("w:tcPr/w:tcMar/w:left/@w:w", oNs).Value);
+            Assert.Equal("dxa", oCells[1].SelectSingleNode("w:tcPr/w:tcMar/w:left/@w:type", oNs).Value);
             Assert.NotNull(oCells[0].SelectSingleNode("w:p/w:pPr/w:keepNext", oNs));
             Assert.Equal("leftright", oNode.InnerText);
 

@@ -120,6 +120,9 @@ namespace LibOpenXML.Tests
 
             Assert.Equal(new[] { "p", "p", "t", "p", "p" }, oRun.ChildNodes.Cast<XmlNode>().Select(oNode => oNode.LocalName));
             Assert.Equal(2, oSource.GetBookmarkNodes("BM").Count);
+
+            oSource.AddText2("PM", Rich(null, new DOCX.Text2 { TextContent = "same", bookmarkBefore = "BM" }));
+            Assert.Equal(2, oSource.GetBookmarkNodes("BM").Count);
         }
 
         // D2
@@ -253,7 +256,7 @@ namespace LibOpenXML.Tests
             XmlNamespaceManager oNs = Templates.Ns(oDocument);
             XmlNode oCell = oDocument.SelectSingleNode("//w:tbl[following-sibling::w:p[1]/w:r/w:t='#PM#']/w:tr/w:tc[1]", oNs);
             Assert.Equal("2", oCell.SelectSingleNode("w:tcPr/w:gridSpan/@w:val", oNs).Value);
-            Assert.Equal("1000", oCell.SelectSingleNode("w:tcPr/w:tcW/@w:w", oNs).Value);
+            Assert.Equal("2500", oCell.SelectSingleNode("w:tcPr/w:tcW/@w:w", oNs).Value);
             Assert.Equal("wide", oCell.InnerText);
 
             oWide.ColSpan = 1;
@@ -267,15 +270,16 @@ namespace LibOpenXML.Tests
             DOCX oDocx = Templates.OpenDocx();
             TextField oTextField = new TextField { Name = "[T1]", Id = 7, DocumentItemId = 3 };
             oTextField.TextContent.Text = "boxed";
+            TextField oSecondField = new TextField { Name = "[T2]", Id = 9, DocumentItemId = 3 };
             cz.belletix.LibOpenXML.DocxElement.Paragraph oParagraph = new cz.belletix.LibOpenXML.DocxElement.Paragraph
             {
-                Text = "[B]bold[N] and [t1][D1]",
+                Text = "[B]bold[N] and [t1][t2][D1]",
                 ParagraphStyle = "Body",
                 KeepNext = true,
                 FontSize = 12,
                 HorizontalAlignment = HorizontalAlignmentType.Block,
                 DocumentItemId = 3,
-                TextFields = new List<TextField> { oTextField },
+                TextFields = new List<TextField> { oTextField, oSecondField },
                 DataFields = new List<DataFieldText> { new DataFieldText { Name = "[D1]", Id = 8, Text = "Jan", DocumentItemId = 3 } }
             };
             oDocx.CreateParagraph("PM", oParagraph);
@@ -286,9 +290,13 @@ namespace LibOpenXML.Tests
             Assert.Equal(new[] { "pStyle", "keepNext", "jc" }, oNode.SelectNodes("w:pPr/*", oNs).Cast<XmlNode>().Select(oChild => oChild.LocalName));
             Assert.Equal("both", oNode.SelectSingleNode("w:pPr/w:jc/@w:val", oNs).Value);
             Assert.Equal("24", oNode.SelectSingleNode("w:r[w:t='bold']/w:rPr/w:sz/@w:val", oNs).Value);
-            Assert.NotNull(oNode.SelectSingleNode("w:r[w:t='bold']/w:rPr/w:b", oNs));
+            Assert.Equal(new[] { "b", "sz", "szCs" }, oNode.SelectNodes("w:r[w:t='bold']/w:rPr/*", oNs).Cast<XmlNode>().Select(oChild => oChild.LocalName));
             Assert.Null(oNode.SelectSingleNode("w:r[w:t=' and ']/w:rPr/w:b", oNs));
+            Assert.Equal("preserve", oNode.SelectSingleNode("w:r/w:t[.=' and ']/@xml:space", oNs).Value);
             Assert.Equal("boxed", oNode.SelectSingleNode("w:r/w:pict/v:shape/v:textbox/w:txbxContent", oNs).InnerText);
+            XmlNode[] arrShapes = oNode.SelectNodes("w:r/w:pict/v:shape", oNs).Cast<XmlNode>().ToArray();
+            Assert.Equal(2, arrShapes.Select(oShape => oShape.Attributes["id"].Value + oShape.Attributes["spid", DOCX.NS_O].Value).Distinct().Count());
+            Assert.All(arrShapes, oShape => Assert.Contains("#" + oShape.Attributes["id"].Value + ";", oShape.SelectSingleNode("v:textbox/@style", oNs).Value));
             Assert.NotNull(oNode.SelectSingleNode("w:r/w:fldChar/w:ffData/w:name[@w:val='[D1]']", oNs));
             Assert.Equal("Jan", oNode.SelectSingleNode("w:bookmarkStart/following-sibling::w:r[w:t]/w:t", oNs).InnerText);
         }

@@ -86,6 +86,8 @@ namespace LibOpenXML.Tests
         public void MergeCellsAddsMergedRanges()
         {
             XLSX oXlsx = Templates.OpenXlsx();
+            XmlDocument oData = oXlsx.GetSheet("Data");
+            oData.DocumentElement.AppendChild(oData.CreateElement("pageMargins", XLSX.NS_MAIN));
             oXlsx.MergeCells("Data", "A1", "B1");
             oXlsx.MergeCells("Data", "A2", "A4");
             Assert.Throws<Exception>(() => oXlsx.MergeCells("Missing", "A1", "B1"));
@@ -93,6 +95,7 @@ namespace LibOpenXML.Tests
             XmlNamespaceManager oNs = Templates.Ns(oSheet);
 
             Assert.Equal("2", oSheet.SelectSingleNode("//x:mergeCells/@count", oNs).Value);
+            Assert.Equal(new[] { "sheetData", "mergeCells", "pageMargins" }, oSheet.DocumentElement.ChildNodes.Cast<XmlNode>().Select(oNode => oNode.LocalName));
             Assert.Equal(new[] { "A1:B1", "A2:A4" }, oSheet.SelectNodes("//x:mergeCells/x:mergeCell/@ref", oNs).Cast<XmlNode>().Select(oNode => oNode.Value));
         }
 

@@ -19,7 +19,7 @@ namespace cz.belletix.OpenXML {
         public XmlDocument RootContentTypes;
 
         public OpenXML(string TemporaryDir, string TemplateDir, string TemplateName) {
-            _Ticks = DateTime.Now.Ticks.ToString();
+            _Ticks = DateTime.Now.Ticks + "-" + Guid.NewGuid().ToString("N");
             _TemporaryDir = TemporaryDir;
             FileInfo fi = new FileInfo(TemplateDir + @"/" + TemplateName);
             DirectoryInfo di = new DirectoryInfo(TemporaryDir);
@@ -29,7 +29,7 @@ namespace cz.belletix.OpenXML {
         }
 
         public OpenXML(string TemporaryDir, byte[] FileContent) {
-            _Ticks = DateTime.Now.Ticks.ToString();
+            _Ticks = DateTime.Now.Ticks + "-" + Guid.NewGuid().ToString("N");
             _TemporaryDir = TemporaryDir;
             FileInfo fi = new FileInfo(TemporaryDir + @"/" + _Ticks + ".tmp");
             BinaryWriter bw = new BinaryWriter(File.Open(fi.FullName, FileMode.Create));

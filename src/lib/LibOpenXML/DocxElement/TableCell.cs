@@ -337,7 +337,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
             oPaddingNode.Attributes.Append(oXMLDocument.CreateAttribute("type", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
 
             oPaddingNode.Attributes["w"].Value = this.GetWordUnitValue(intPadding);
-            oPaddingNode.Attributes["type"].Value = "dtx";
+            oPaddingNode.Attributes["type"].Value = "dxa";
         }
 
         #endregion Private methods

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 
 namespace cz.belletix.LibOpenXML.DocxElement
@@ -246,7 +247,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
             {
                 if (this.Cells[intPosition] == ActualCell)
                 {
-                    intPercent = this.ParentTable.ColumnWidthsInPercent[intPositionColumn];
+                    intPercent = this.ParentTable.ColumnWidthsInPercent.GetRange(intPositionColumn, ActualCell.ColSpan).Sum();
                 }
 
                 intPositionColumn += this.Cells[intPosition].ColSpan;

@@ -147,30 +147,31 @@ namespace cz.belletix.LibOpenXML.DocxElement
                     TextForParagraph oParagraphText = (TextForParagraph)olstTexts[intI];
 
                     oNewTextNode.InnerText = oParagraphText.Content;
+                    oNewTextNode.AppendNewAttribute(XMLDocumentObject, "xml:space", "preserve", "http://www.w3.org/XML/1998/namespace");
 
-                    if (((oSzCsNode != null) && (oSzNode != null)) || (oParagraphText.Bold || oParagraphText.Italic || oParagraphText.Underline))
+                    if (((oSzCsNode != null) && (oSzNode != null)) || (Bold || Italic || Underline || oParagraphText.Bold || oParagraphText.Italic || oParagraphText.Underline))
                     {
                         oRowPropertyNode = XMLDocumentObject.CreateElement(ContentRowPropertyNode, Word2006XMLNs);
 
-                        if ((oSzCsNode != null) && (oSzNode != null))
-                        {
-                            oRowPropertyNode.AppendChild(oSzCsNode.Clone());
-                            oRowPropertyNode.AppendChild(oSzNode.Clone());
-                        }
-
-                        if (oParagraphText.Bold)
+                        if (Bold || oParagraphText.Bold)
                         {
                             oNewBoldNode = XMLDocumentObject.CreateElement(BoldNode, Word2006XMLNs);
                             oRowPropertyNode.AppendChild(oNewBoldNode);
                         }
 
-                        if (oParagraphText.Italic)
+                        if (Italic || oParagraphText.Italic)
                         {
                             oNewParagraphNode2 = XMLDocumentObject.CreateElement(ItalicNode, Word2006XMLNs);
                             oRowPropertyNode.AppendChild(oNewParagraphNode2);
                         }
 
-                        if (oParagraphText.Underline)
+                        if ((oSzCsNode != null) && (oSzNode != null))
+                        {
+                            oRowPropertyNode.AppendChild(oSzNode.Clone());
+                            oRowPropertyNode.AppendChild(oSzCsNode.Clone());
+                        }
+
+                        if (Underline || oParagraphText.Underline)
                         {
                             oNewUnderlineNode = XMLDocumentObject.CreateElement(UnderlineNode, Word2006XMLNs);
                             oRowPropertyNode.AppendChild(oNewUnderlineNode);
