@@ -390,7 +390,8 @@ namespace cz.belletix.LibOpenXML.DocxElement
         {
             XmlNode pictureNode = oXMLDocument.CreateElement(TextField.PictNode, Document.WordMainXmlNsUri);
             XmlNode shapeNode = oXMLDocument.CreateElement(TextField.ShapeNode, Document.VecotrMarkupLanguageUri);
-            shapeNode.AppendNewAttribute(oXMLDocument, TextField.IdAttribute, "Textové pole " + (Id + 2));
+            string strShapeId = "Textové pole " + (Id + 2);
+            shapeNode.AppendNewAttribute(oXMLDocument, TextField.IdAttribute, strShapeId);
             shapeNode.AppendNewAttribute(oXMLDocument, TextField.StyleAttribute, "width:93pt;height:18pt;visibility:visible;mso-wrap-style:none;mso-width-percent:0;mso-left-percent:-10001;mso-top-percent:-10001;mso-wrap-distance-left:9pt;mso-wrap-distance-top:0;mso-wrap-distance-right:9pt;mso-wrap-distance-bottom:0;mso-position-horizontal:absolute;mso-position-horizontal-relative:char;mso-position-vertical:absolute;mso-position-vertical-relative:line;mso-width-percent:0;mso-left-percent:-10001;mso-top-percent:-10001;mso-width-relative:margin;mso-height-relative:margin;v-text-anchor:top");
             shapeNode.AppendNewAttribute(oXMLDocument, "alt", string.Empty);
             shapeNode.AppendNewAttribute(oXMLDocument, TextField.CoordinateSizeAttribute, "1181100,424461");
@@ -412,7 +413,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
 
             XmlNode textboxNode = oXMLDocument.CreateElement(TextField.TextboxNode, Document.VecotrMarkupLanguageUri);
 
-            textboxNode.AppendNewAttribute(oXMLDocument, TextField.StyleAttribute, "mso-next-textbox:#Textové pole " + (Id + 2) + ";mso-fit-shape-to-text:t");
+            textboxNode.AppendNewAttribute(oXMLDocument, TextField.StyleAttribute, "mso-next-textbox:#" + strShapeId + ";mso-fit-shape-to-text:t");
             textboxNode.AppendNewAttribute(oXMLDocument, TextField.InsetAttribute, "0,0,0,0");
             XmlNode textboxContentNode = oXMLDocument.CreateElement(TextField.TextboxContentNode, Document.WordMainXmlNsUri);
 
