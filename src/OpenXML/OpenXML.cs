@@ -8,7 +8,7 @@ using ICSharpCode.SharpZipLib.Zip;
 namespace cz.belletix.OpenXML {
     public abstract class OpenXML {
         private readonly string _TemporaryDir;
-        private readonly string _Ticks;
+        private readonly string _SessionID;
 
         public const string NS_CT = "http://schemas.openxmlformats.org/package/2006/content-types";
         public const string NS_REL1 = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
@@ -19,25 +19,25 @@ namespace cz.belletix.OpenXML {
         public XmlDocument RootContentTypes;
 
         public OpenXML(string TemporaryDir, string TemplateDir, string TemplateName) {
-            _Ticks = DateTime.Now.Ticks + "-" + Guid.NewGuid().ToString("N");
+            _SessionID = DateTime.Now.Ticks + "-" + Guid.NewGuid().ToString("N");
             _TemporaryDir = TemporaryDir;
             FileInfo fi = new FileInfo(TemplateDir + @"/" + TemplateName);
             DirectoryInfo di = new DirectoryInfo(TemporaryDir);
-            di.CreateSubdirectory(_Ticks);
+            di.CreateSubdirectory(_SessionID);
             UnzipFile(fi.FullName, TempDirName);
             RootContentTypes = XmlFile("[Content_Types].xml");
         }
 
         public OpenXML(string TemporaryDir, byte[] FileContent) {
-            _Ticks = DateTime.Now.Ticks + "-" + Guid.NewGuid().ToString("N");
+            _SessionID = DateTime.Now.Ticks + "-" + Guid.NewGuid().ToString("N");
             _TemporaryDir = TemporaryDir;
-            FileInfo fi = new FileInfo(TemporaryDir + @"/" + _Ticks + ".tmp");
+            FileInfo fi = new FileInfo(TemporaryDir + @"/" + _SessionID + ".tmp");
             BinaryWriter bw = new BinaryWriter(File.Open(fi.FullName, FileMode.Create));
             bw.Write(FileContent);
             bw.Flush();
             bw.Close();
             DirectoryInfo di = new DirectoryInfo(TemporaryDir);
-            di.CreateSubdirectory(_Ticks);
+            di.CreateSubdirectory(_SessionID);
             UnzipFile(fi.FullName, TempDirName);
             fi.Delete();
             RootContentTypes = XmlFile("[Content_Types].xml");
@@ -62,9 +62,9 @@ namespace cz.belletix.OpenXML {
                 }
             }
             if (!addWhenNotExists) return;
-            XmlAttribute newSourceFileAttr = xmlDoc.CreateAttribute(attributeName);
-            newSourceFileAttr.Value = value;
-            node.Attributes.Append(newSourceFileAttr);
+            XmlAttribute newAttr = xmlDoc.CreateAttribute(attributeName);
+            newAttr.Value = value;
+            node.Attributes.Append(newAttr);
         }
 
         protected XmlNode CopyNode(XmlDocument doc, XmlNode node) {
@@ -196,11 +196,11 @@ namespace cz.belletix.OpenXML {
             File.Delete(GetFullFilename(filename));
         }
 
-        public string SessionID => _Ticks;
+        public string SessionID => _SessionID;
 
         protected abstract void WriteData();
-        protected string TempDirName => _TemporaryDir + @"/" + _Ticks;
-        private string FnOut => _TemporaryDir + @"/" + _Ticks + ".oxml";
+        protected string TempDirName => _TemporaryDir + @"/" + _SessionID;
+        private string FnOut => _TemporaryDir + @"/" + _SessionID + ".oxml";
         protected abstract XmlNamespaceManager GetOpenXmlNs(XmlNameTable nt);
     }
 }

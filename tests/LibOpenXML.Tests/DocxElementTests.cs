@@ -81,7 +81,7 @@ namespace LibOpenXML.Tests
             Assert.Equal("1", oParagraph.Attributes["plain"].Value);
             Assert.Equal(Document.WordMainXmlNsUri, oParagraph.Attributes["w:rsidR"].NamespaceURI);
             Assert.Same(oRun, this.XmlDocSelectSingleNode(oParagraph, "w:r"));
-            Assert.Equal(Document.VecotrMarkupLanguageUri, this.GetOpenXmlNsManager(oDocument.NameTable).LookupNamespace("v"));
+            Assert.Equal(Document.VectorMarkupLanguageUri, this.GetOpenXmlNsManager(oDocument.NameTable).LookupNamespace("v"));
 
             List<TextField> lstTextFields = new List<TextField> { new TextField { Id = 1, Name = "[A]", DocumentItemId = 1 }, new TextField { Id = 2, Name = "[A]", DocumentItemId = 2 } };
             Assert.Equal(2, lstTextFields.GetTextFieldByName("[A]", 2).Id);

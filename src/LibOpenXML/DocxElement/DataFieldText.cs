@@ -61,21 +61,21 @@ namespace cz.belletix.LibOpenXML.DocxElement
 
             XmlNode oEnabledNode = XMLDocumentObject.CreateElement(EnabledNode, Word2006XMLNs);
 
-            XmlNode oFieldCharacterNode1;
-            XmlNode oFieldCharacterNode2;
-            XmlNode oFieldCharacterNode3 = XMLDocumentObject.CreateElement(FieldCharacterNode, Word2006XMLNs);
-            oFieldCharacterNode3.AppendNewAttribute(XMLDocumentObject, FieldCharacterTypeAttribute, "begin", Word2006XMLNs);
+            XmlNode oFieldCharacterEndNode;
+            XmlNode oFieldCharacterSeparateNode;
+            XmlNode oFieldCharacterBeginNode = XMLDocumentObject.CreateElement(FieldCharacterNode, Word2006XMLNs);
+            oFieldCharacterBeginNode.AppendNewAttribute(XMLDocumentObject, FieldCharacterTypeAttribute, "begin", Word2006XMLNs);
 
             XmlNode oFormFieldDataNode = XMLDocumentObject.CreateElement(FormFieldDataNode, Word2006XMLNs);
             XmlNode oInStringNode = XMLDocumentObject.CreateElement(InStringNode, Word2006XMLNs);
-            XmlNode oInStringNodeNameNode = XMLDocumentObject.CreateElement("name", Word2006XMLNs);
-            oInStringNodeNameNode.AppendNewAttribute(XMLDocumentObject, ValueAttribute, Name, Word2006XMLNs);
+            XmlNode oFormFieldNameNode = XMLDocumentObject.CreateElement(NameNode, Word2006XMLNs);
+            oFormFieldNameNode.AppendNewAttribute(XMLDocumentObject, ValueAttribute, Name, Word2006XMLNs);
             XmlNode oNoProofNode;
-            XmlNode oRowNode1;
-            XmlNode oRowNode2;
-            XmlNode oRowNode3;
-            XmlNode oRowNode4;
-            XmlNode oRowNode5;
+            XmlNode oTextRowNode;
+            XmlNode oBeginRowNode;
+            XmlNode oEndRowNode;
+            XmlNode oInStringRowNode;
+            XmlNode oSeparateRowNode;
             XmlNode oRowPropertyNode;
             XmlNode oTextContentNode;
             XmlNode oTextInputNode = XMLDocumentObject.CreateElement(TextInputNode, Word2006XMLNs);
@@ -83,42 +83,42 @@ namespace cz.belletix.LibOpenXML.DocxElement
             oInStringNode.AppendNewAttribute(XMLDocumentObject, SpaceAttribute, "preserve");
             oInStringNode.InnerText = " FORMTEXT ";
 
-            oFieldCharacterNode2 = XMLDocumentObject.CreateElement(FieldCharacterNode, Word2006XMLNs);
-            oFieldCharacterNode2.AppendNewAttribute(XMLDocumentObject, FieldCharacterTypeAttribute, "separate", Word2006XMLNs);
+            oFieldCharacterSeparateNode = XMLDocumentObject.CreateElement(FieldCharacterNode, Word2006XMLNs);
+            oFieldCharacterSeparateNode.AppendNewAttribute(XMLDocumentObject, FieldCharacterTypeAttribute, "separate", Word2006XMLNs);
 
-            oFieldCharacterNode1 = XMLDocumentObject.CreateElement(FieldCharacterNode, Word2006XMLNs);
-            oFieldCharacterNode1.AppendNewAttribute(XMLDocumentObject, FieldCharacterTypeAttribute, "end", Word2006XMLNs);
+            oFieldCharacterEndNode = XMLDocumentObject.CreateElement(FieldCharacterNode, Word2006XMLNs);
+            oFieldCharacterEndNode.AppendNewAttribute(XMLDocumentObject, FieldCharacterTypeAttribute, "end", Word2006XMLNs);
 
-            oRowNode1 = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
-            oRowNode2 = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
-            oRowNode3 = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
-            oRowNode4 = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
-            oRowNode5 = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
+            oTextRowNode = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
+            oBeginRowNode = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
+            oEndRowNode = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
+            oInStringRowNode = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
+            oSeparateRowNode = XMLDocumentObject.CreateElement(Paragraph.ContentRowNode, Word2006XMLNs);
             oRowPropertyNode = XMLDocumentObject.CreateElement(Paragraph.ContentRowPropertyNode, Word2006XMLNs);
             oNoProofNode = XMLDocumentObject.CreateElement(NoProofNode, Word2006XMLNs);
             oTextContentNode = XMLDocumentObject.CreateElement(Paragraph.ContentTextNode, Word2006XMLNs);
             oTextContentNode.InnerText = Text;
 
             oTextInputNode.AppendChild(oDefaultNode);
-            oFormFieldDataNode.AppendChild(oInStringNodeNameNode);
+            oFormFieldDataNode.AppendChild(oFormFieldNameNode);
             oFormFieldDataNode.AppendChild(oEnabledNode);
             oFormFieldDataNode.AppendChild(oCalculateOnExitNode);
             oFormFieldDataNode.AppendChild(oTextInputNode);
-            oFieldCharacterNode3.AppendChild(oFormFieldDataNode);
-            oRowNode2.AppendChild(oFieldCharacterNode3);
-            oRowNode4.AppendChild(oInStringNode);
-            oRowNode5.AppendChild(oFieldCharacterNode2);
+            oFieldCharacterBeginNode.AppendChild(oFormFieldDataNode);
+            oBeginRowNode.AppendChild(oFieldCharacterBeginNode);
+            oInStringRowNode.AppendChild(oInStringNode);
+            oSeparateRowNode.AppendChild(oFieldCharacterSeparateNode);
             oRowPropertyNode.AppendChild(oNoProofNode);
-            oRowNode1.AppendChild(oRowPropertyNode);
-            oRowNode1.AppendChild(oTextContentNode);
-            oRowNode3.AppendChild(oFieldCharacterNode1);
+            oTextRowNode.AppendChild(oRowPropertyNode);
+            oTextRowNode.AppendChild(oTextContentNode);
+            oEndRowNode.AppendChild(oFieldCharacterEndNode);
 
             ParagraphNode.AppendChild(oBookmarkStartNode);
-            ParagraphNode.AppendChild(oRowNode2);
-            ParagraphNode.AppendChild(oRowNode4);
-            ParagraphNode.AppendChild(oRowNode5);
-            ParagraphNode.AppendChild(oRowNode1);
-            ParagraphNode.AppendChild(oRowNode3);
+            ParagraphNode.AppendChild(oBeginRowNode);
+            ParagraphNode.AppendChild(oInStringRowNode);
+            ParagraphNode.AppendChild(oSeparateRowNode);
+            ParagraphNode.AppendChild(oTextRowNode);
+            ParagraphNode.AppendChild(oEndRowNode);
             ParagraphNode.AppendChild(oBookmarkEndNode);
         }
     }

@@ -10,7 +10,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
         public const string MarkupCompatibilityXmlNsUri = DOCX.NS_MC;
         public const string OfficeWordXmlNsUri = DOCX.NS_W10;
         public const string OfficeXmlNsUri = DOCX.NS_O;
-        public const string VecotrMarkupLanguageUri = DOCX.NS_V;
+        public const string VectorMarkupLanguageUri = DOCX.NS_V;
         public const string WordMainXmlNsUri = DOCX.NS_W;
     }
 }

@@ -82,10 +82,10 @@ namespace cz.belletix.LibOpenXML.DocxElement
             //  proměnné
             List<object> olstTexts;
             int intI;
-            XmlNode olrsJustification = null;
+            XmlNode oJustificationNode = null;
             XmlNode oKeepNextNode = null;
             XmlNode oNewBoldNode = null;
-            XmlNode oNewParagraphNode2 = null;
+            XmlNode oNewItalicNode = null;
             XmlNode oNewRowNode = null;
             XmlNode oNewTextNode = null;
             XmlNode oNewUnderlineNode = null;
@@ -116,9 +116,9 @@ namespace cz.belletix.LibOpenXML.DocxElement
 
             if (HorizontalAlignment != HorizontalAlignmentType.None)
             {
-                olrsJustification = XMLDocumentObject.CreateElement(AlignParagraphNode, Word2006XMLNs);
-                olrsJustification.Attributes.Append(XMLDocumentObject.CreateAttribute("val", Word2006XMLNs));
-                olrsJustification.Attributes["val"].Value = GetWordHorizontalAlignment(HorizontalAlignment);
+                oJustificationNode = XMLDocumentObject.CreateElement(AlignParagraphNode, Word2006XMLNs);
+                oJustificationNode.Attributes.Append(XMLDocumentObject.CreateAttribute("val", Word2006XMLNs));
+                oJustificationNode.Attributes["val"].Value = GetWordHorizontalAlignment(HorizontalAlignment);
             }
 
             if ((!string.IsNullOrEmpty(ParagraphStyle)) || (HorizontalAlignment != HorizontalAlignmentType.None) || KeepNext)
@@ -130,7 +130,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
             {
                 if (oStyleNode != null) oParagraphPropertyNode.AppendChild(oStyleNode);
                 if (oKeepNextNode != null) oParagraphPropertyNode.AppendChild(oKeepNextNode);
-                if (olrsJustification != null) oParagraphPropertyNode.AppendChild(olrsJustification);
+                if (oJustificationNode != null) oParagraphPropertyNode.AppendChild(oJustificationNode);
 
                 oNewParagraphNode.AppendChild(oParagraphPropertyNode);
             }
@@ -161,8 +161,8 @@ namespace cz.belletix.LibOpenXML.DocxElement
 
                         if (Italic || oParagraphText.Italic)
                         {
-                            oNewParagraphNode2 = XMLDocumentObject.CreateElement(ItalicNode, Word2006XMLNs);
-                            oRowPropertyNode.AppendChild(oNewParagraphNode2);
+                            oNewItalicNode = XMLDocumentObject.CreateElement(ItalicNode, Word2006XMLNs);
+                            oRowPropertyNode.AppendChild(oNewItalicNode);
                         }
 
                         if ((oSzCsNode != null) && (oSzNode != null))

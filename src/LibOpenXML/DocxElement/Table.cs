@@ -85,9 +85,9 @@ namespace cz.belletix.LibOpenXML.DocxElement
                 {
                     oDataFields = value;
 
-                    for (int intAE1 = 0; intAE1 < Rows.Count; intAE1++)
+                    for (int intI = 0; intI < Rows.Count; intI++)
                     {
-                        Rows[intAE1].DataFields = oDataFields;
+                        Rows[intI].DataFields = oDataFields;
                     }
                 }
             }
@@ -105,9 +105,9 @@ namespace cz.belletix.LibOpenXML.DocxElement
                 {
                     intDocumentItemId = value;
 
-                    for (int intAE1 = 0; intAE1 < Rows.Count; intAE1++)
+                    for (int intI = 0; intI < Rows.Count; intI++)
                     {
-                        Rows[intAE1].DocumentItemId = intDocumentItemId;
+                        Rows[intI].DocumentItemId = intDocumentItemId;
                     }
                 }
             }
@@ -125,9 +125,9 @@ namespace cz.belletix.LibOpenXML.DocxElement
                 {
                     bKeepTogether = value;
 
-                    for (int intAE1 = 0; intAE1 < Rows.Count; intAE1++)
+                    for (int intI = 0; intI < Rows.Count; intI++)
                     {
-                        Rows[intAE1].ContactWithNext = bKeepTogether;
+                        Rows[intI].ContactWithNext = bKeepTogether;
                     }
                 }
             }
@@ -151,9 +151,9 @@ namespace cz.belletix.LibOpenXML.DocxElement
                 {
                     oTextFields = value;
 
-                    for (int intAE1 = 0; intAE1 < Rows.Count; intAE1++)
+                    for (int intI = 0; intI < Rows.Count; intI++)
                     {
-                        Rows[intAE1].TextFields = oTextFields;
+                        Rows[intI].TextFields = oTextFields;
                     }
                 }
             }

@@ -267,13 +267,13 @@ namespace cz.belletix.LibOpenXML.DocxElement
 
         private XmlNode CreateFallbackNode(XmlDocument oXMLDocument)
         {
-            XmlNode fallDachNode = oXMLDocument.CreateElement(TextField.FallbackNode, Document.MarkupCompatibilityXmlNsUri);
+            XmlNode fallbackNode = oXMLDocument.CreateElement(TextField.FallbackNode, Document.MarkupCompatibilityXmlNsUri);
             XmlNode pictureNode = oXMLDocument.CreateElement(TextField.PictNode, Document.WordMainXmlNsUri);
             pictureNode.AppendChild(CreateShapeTypeNode(oXMLDocument));
             pictureNode.AppendChild(CreateShapeNode(oXMLDocument));
 
-            fallDachNode.AppendChild(pictureNode);
-            return fallDachNode;
+            fallbackNode.AppendChild(pictureNode);
+            return fallbackNode;
         }
 
         private XmlNode CreateGraphicNode(XmlDocument oXMLDocument)
@@ -282,18 +282,18 @@ namespace cz.belletix.LibOpenXML.DocxElement
             XmlNode graphicDataNode = oXMLDocument.CreateElement(TextField.GraphicDataNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
 
             XmlNode wordShapeProcessNode = oXMLDocument.CreateElement(TextField.WordShapeProcessNode, "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
-            XmlNode shapePropertyNode = oXMLDocument.CreateElement(TextField.NonvisualSpacePropertyNode, "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
+            XmlNode nonVisualShapePropertyNode = oXMLDocument.CreateElement(TextField.NonvisualSpacePropertyNode, "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
             XmlNode shapeLockNode = oXMLDocument.CreateElement(TextField.ShapeLocksNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
-            XmlNode shapeNode = oXMLDocument.CreateElement(TextField.ShapePropertiesNode, "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
+            XmlNode shapePropertiesNode = oXMLDocument.CreateElement(TextField.ShapePropertiesNode, "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
             XmlNode transformNode = oXMLDocument.CreateElement(TextField.TransformNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
             XmlNode offsetNode = oXMLDocument.CreateElement(TextField.OffsetNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
-            XmlNode extensionNode = oXMLDocument.CreateElement(TextField.ExtentsNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
+            XmlNode extentsNode = oXMLDocument.CreateElement(TextField.ExtentsNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
             XmlNode presetGeometryNode = oXMLDocument.CreateElement(TextField.PresetGeometryNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
             XmlNode adjustValueListNode = oXMLDocument.CreateElement(TextField.AdjustValueListNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
-            XmlNode textFillerNode = oXMLDocument.CreateElement(TextField.OutlineNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
-            XmlNode solidFillerNode = oXMLDocument.CreateElement(TextField.SolidFillNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
+            XmlNode outlineNode = oXMLDocument.CreateElement(TextField.OutlineNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
+            XmlNode solidFillNode = oXMLDocument.CreateElement(TextField.SolidFillNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
             XmlNode schemeColorNode = oXMLDocument.CreateElement(TextField.SchemeColorNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
-            XmlNode lunMomNode = oXMLDocument.CreateElement(TextField.LuminanceModulationNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
+            XmlNode luminanceModulationNode = oXMLDocument.CreateElement(TextField.LuminanceModulationNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
             XmlNode noFillNode = oXMLDocument.CreateElement(TextField.NoFillNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
             XmlNode miterNode = oXMLDocument.CreateElement(TextField.MiterNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
             XmlNode headEndNode = oXMLDocument.CreateElement(TextField.HeadEndNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
@@ -307,28 +307,28 @@ namespace cz.belletix.LibOpenXML.DocxElement
             XmlNode textBodyPropertyNode = oXMLDocument.CreateElement(TextField.TextBodyPropertiesNode, "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
             XmlNode autofitNode = oXMLDocument.CreateElement(TextField.NoAutoFitNode, "http://schemas.openxmlformats.org/drawingml/2006/main");
 
-            shapePropertyNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.TextBoxAttribute));
-            shapePropertyNode.Attributes[TextField.TextBoxAttribute].Value = "1";
+            nonVisualShapePropertyNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.TextBoxAttribute));
+            nonVisualShapePropertyNode.Attributes[TextField.TextBoxAttribute].Value = "1";
             shapeLockNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.NoChangeArrowheadsAttribute));
             shapeLockNode.Attributes[TextField.NoChangeArrowheadsAttribute].Value = "1";
-            shapeNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.BlackWhiteModeAttribute));
-            shapeNode.Attributes[TextField.BlackWhiteModeAttribute].Value = "auto";
+            shapePropertiesNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.BlackWhiteModeAttribute));
+            shapePropertiesNode.Attributes[TextField.BlackWhiteModeAttribute].Value = "auto";
             offsetNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.XAttribute));
             offsetNode.Attributes[TextField.XAttribute].Value = "0";
             offsetNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.YAttribute));
             offsetNode.Attributes[TextField.YAttribute].Value = "0";
-            extensionNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.CXAttribute));
-            extensionNode.Attributes[TextField.CXAttribute].Value = "1155600";
-            extensionNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.CYAttribute));
-            extensionNode.Attributes[TextField.CYAttribute].Value = "180000";
+            extentsNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.CXAttribute));
+            extentsNode.Attributes[TextField.CXAttribute].Value = "1155600";
+            extentsNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.CYAttribute));
+            extentsNode.Attributes[TextField.CYAttribute].Value = "180000";
             presetGeometryNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.PresetAttribute));
             presetGeometryNode.Attributes[TextField.PresetAttribute].Value = "rect";
             schemeColorNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.ValueAttribute));
             schemeColorNode.Attributes[TextField.ValueAttribute].Value = "bg1";
-            lunMomNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.ValueAttribute));
-            lunMomNode.Attributes[TextField.ValueAttribute].Value = "85000";
-            textFillerNode.Attributes.Append(oXMLDocument.CreateAttribute("w"));
-            textFillerNode.Attributes["w"].Value = "0";
+            luminanceModulationNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.ValueAttribute));
+            luminanceModulationNode.Attributes[TextField.ValueAttribute].Value = "85000";
+            outlineNode.Attributes.Append(oXMLDocument.CreateAttribute("w"));
+            outlineNode.Attributes["w"].Value = "0";
             miterNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.LimitAttribute));
             miterNode.Attributes[TextField.LimitAttribute].Value = "800000";
             cameraNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.PresetAttribute));
@@ -356,29 +356,29 @@ namespace cz.belletix.LibOpenXML.DocxElement
             textBodyPropertyNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.AnchorControlAttribute));
             textBodyPropertyNode.Attributes[TextField.AnchorControlAttribute].Value = "0";
 
-            schemeColorNode.AppendChild(lunMomNode);
-            shapePropertyNode.AppendChild(shapeLockNode);
+            schemeColorNode.AppendChild(luminanceModulationNode);
+            nonVisualShapePropertyNode.AppendChild(shapeLockNode);
             transformNode.AppendChild(offsetNode);
-            transformNode.AppendChild(extensionNode);
+            transformNode.AppendChild(extentsNode);
             presetGeometryNode.AppendChild(adjustValueListNode);
-            solidFillerNode.AppendChild(schemeColorNode);
+            solidFillNode.AppendChild(schemeColorNode);
             scene3DNode.AppendChild(cameraNode);
             scene3DNode.AppendChild(lightRigNode);
             textboxContentNode.AppendChild(TextContent.CreateWordParagraphNode(oXMLDocument));
-            textFillerNode.AppendChild(noFillNode);
-            textFillerNode.AppendChild(miterNode);
-            textFillerNode.AppendChild(headEndNode);
-            textFillerNode.AppendChild(tailEndNode);
-            shapeNode.AppendChild(transformNode);
-            shapeNode.AppendChild(presetGeometryNode);
-            shapeNode.AppendChild(solidFillerNode);
-            shapeNode.AppendChild(textFillerNode);
-            shapeNode.AppendChild(scene3DNode);
-            shapeNode.AppendChild(shape3DNode);
+            outlineNode.AppendChild(noFillNode);
+            outlineNode.AppendChild(miterNode);
+            outlineNode.AppendChild(headEndNode);
+            outlineNode.AppendChild(tailEndNode);
+            shapePropertiesNode.AppendChild(transformNode);
+            shapePropertiesNode.AppendChild(presetGeometryNode);
+            shapePropertiesNode.AppendChild(solidFillNode);
+            shapePropertiesNode.AppendChild(outlineNode);
+            shapePropertiesNode.AppendChild(scene3DNode);
+            shapePropertiesNode.AppendChild(shape3DNode);
             textboxInfoNode.AppendChild(textboxContentNode);
             textBodyPropertyNode.AppendChild(autofitNode);
-            wordShapeProcessNode.AppendChild(shapePropertyNode);
-            wordShapeProcessNode.AppendChild(shapeNode);
+            wordShapeProcessNode.AppendChild(nonVisualShapePropertyNode);
+            wordShapeProcessNode.AppendChild(shapePropertiesNode);
             wordShapeProcessNode.AppendChild(textboxInfoNode);
             wordShapeProcessNode.AppendChild(textBodyPropertyNode);
             graphicDataNode.AppendChild(wordShapeProcessNode);
@@ -389,7 +389,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
         private XmlNode CreatePict(XmlDocument oXMLDocument)
         {
             XmlNode pictureNode = oXMLDocument.CreateElement(TextField.PictNode, Document.WordMainXmlNsUri);
-            XmlNode shapeNode = oXMLDocument.CreateElement(TextField.ShapeNode, Document.VecotrMarkupLanguageUri);
+            XmlNode shapeNode = oXMLDocument.CreateElement(TextField.ShapeNode, Document.VectorMarkupLanguageUri);
             string strShapeId = "Textové pole " + (Id + 2);
             shapeNode.AppendNewAttribute(oXMLDocument, TextField.IdAttribute, strShapeId);
             shapeNode.AppendNewAttribute(oXMLDocument, TextField.StyleAttribute, "width:93pt;height:18pt;visibility:visible;mso-wrap-style:none;mso-width-percent:0;mso-left-percent:-10001;mso-top-percent:-10001;mso-wrap-distance-left:9pt;mso-wrap-distance-top:0;mso-wrap-distance-right:9pt;mso-wrap-distance-bottom:0;mso-position-horizontal:absolute;mso-position-horizontal-relative:char;mso-position-vertical:absolute;mso-position-vertical-relative:line;mso-width-percent:0;mso-left-percent:-10001;mso-top-percent:-10001;mso-width-relative:margin;mso-height-relative:margin;v-text-anchor:top");
@@ -400,24 +400,24 @@ namespace cz.belletix.LibOpenXML.DocxElement
             shapeNode.AppendNewAttribute(oXMLDocument, TextField.SptAttribute, "100", Document.OfficeXmlNsUri);
             shapeNode.AppendNewAttribute(oXMLDocument, "path", "m,916v212725,-3175,425450,3175,638175,l1181100,916r,423545l,424461,,916xe");
             shapeNode.AppendNewAttribute(oXMLDocument, TextField.GraphicDataNode, @"UEsDBBQABgAIAAAAIQC2gziS/gAAAOEBAAATAAAAW0NvbnRlbnRfVHlwZXNdLnhtbJSRQU7DMBBF&#xA;90jcwfIWJU67QAgl6YK0S0CoHGBkTxKLZGx5TGhvj5O2G0SRWNoz/78nu9wcxkFMGNg6quQqL6RA&#xA;0s5Y6ir5vt9lD1JwBDIwOMJKHpHlpr69KfdHjyxSmriSfYz+USnWPY7AufNIadK6MEJMx9ApD/oD&#xA;OlTrorhX2lFEilmcO2RdNtjC5xDF9pCuTyYBB5bi6bQ4syoJ3g9WQ0ymaiLzg5KdCXlKLjvcW893&#xA;SUOqXwnz5DrgnHtJTxOsQfEKIT7DmDSUCaxw7Rqn8787ZsmRM9e2VmPeBN4uqYvTtW7jvijg9N/y&#xA;JsXecLq0q+WD6m8AAAD//wMAUEsDBBQABgAIAAAAIQA4/SH/1gAAAJQBAAALAAAAX3JlbHMvLnJl&#xA;bHOkkMFqwzAMhu+DvYPRfXGawxijTi+j0GvpHsDYimMaW0Yy2fr2M4PBMnrbUb/Q94l/f/hMi1qR&#xA;JVI2sOt6UJgd+ZiDgffL8ekFlFSbvV0oo4EbChzGx4f9GRdb25HMsYhqlCwG5lrLq9biZkxWOiqY&#xA;22YiTra2kYMu1l1tQD30/bPm3wwYN0x18gb45AdQl1tp5j/sFB2T0FQ7R0nTNEV3j6o9feQzro1i&#xA;OWA14Fm+Q8a1a8+Bvu/d/dMb2JY5uiPbhG/ktn4cqGU/er3pcvwCAAD//wMAUEsDBBQABgAIAAAA&#xA;IQBkzcrdvgMAAMoLAAAOAAAAZHJzL2Uyb0RvYy54bWysVtuO2zYQfS/QfyD4WCCri+W1Law2SDbZ&#xA;oEDSFsgWaB5pirKEUKRC0pY3f5Tv6I91SEo2vdvUclA/SKQ5c85wDjWcm5f7lqMdU7qRosDJVYwR&#xA;E1SWjdgU+M+H+xdLjLQhoiRcClbgR6bxy9uff7rpu5ylspa8ZAoBiNB53xW4NqbLo0jTmrVEX8mO&#xA;CVispGqJganaRKUiPaC3PErj+DrqpSo7JSnTGv594xfxrcOvKkbN71WlmUG8wBCbcU/lnmv7jG5v&#xA;SL5RpKsbOoRBfiCKljQCSA9Qb4ghaKuaZ1BtQ5XUsjJXVLaRrKqGMrcH2E0SP9nNx5p0zO0FkqO7&#xA;Q5r0/wdLf9v9oVBTFngWLzASpAWRHtjeyN3f31AnOUOpTVLf6RxsP3Zgbfav5R7EdhvW3XtJP2sk&#xA;5F1NxIa9Ukr2NSMlBJlYzyhw9Tjagqz7D7IELrI10gHtK9XaDEJOEKCDWI8HgSAeRC1lskySGJYo&#xA;rM0WabpYOgqSj950q807Jh0S2b3XxgtcwsjJUw5bpFII3Rj2F4BVLQfNf4lQjHo0Ugx+T8w/nZrX&#xA;KEtn82w+HKNn4EkAPgCfpwidYnSOIv0RitDJ7+AszyzgmZCn0HwiQ3YZw6n5uTSd6naRzKvk2mUn&#xA;y67dgYaP/D+Fvp4tk8X8Mp2ncISiTT5ModMUklC3ySShU5baPJ1N2Kl6Z/UIzScyzC87TqH500RF&#xA;VvKhgpB6LCp0L4b/YISg9tlyZYtMJ7WtYGGJgXI1TqGE2KpIcvCy1mecoRqEzr6kTnUG9UNnV8kn&#xA;M4OqofPsorBBsNA5u8gZtAidXXkdw/bvIfEK7nd7s3N3sxuM4GZXGMHNvvYluSPG6uVUgSHqgzuk&#xA;LrA/Sk60Vu7Yg3SG5nj/wEkYIj+u0+26oa/Z19A6TdJF6sN+kabz1cDukLIUbgioP7ClLF4NJaRz&#xA;S75UuKUj0yk+FyHPeDtZsKPHaDO+PXhoO2zUH7zRbHx78yFC9/kOex4Nxndo+JydcqmZZ7Bpd2f8&#xA;kH8rW3A1a8mb8r7h3CZcq836jiu0IyDlvfsNAZyYcWHlW80hz87ruxCx+/0bRAs3vkK8aQu8PBiR&#xA;3LYrb0UJsZPckIb7MYTM4Qt1/YttWXzzYvbrve+XLIHtbdayfISGRknfXEIzDINaqq8Y9dBYFlh/&#xA;2RLFMOK/CmiKVkmWQa6Nm2TzRQoTFa6swxUiKEAVGM62H94ZmPk6o7tX0DzdN7bHcVH6SIYJNIxO&#xA;gqG5tR1pOHdWxxb89h8AAAD//wMAUEsDBBQABgAIAAAAIQCSA8N14AAAAAsBAAAPAAAAZHJzL2Rv&#xA;d25yZXYueG1sTI89T8MwEIZ3JP6DdUhs1A7QpErjVAipGwKawtDNTY4kYJ9D7Lbh33OdYHw/9N5z&#xA;xWpyVhxxDL0nDclMgUCqfdNTq+Ftu75ZgAjRUGOsJ9TwgwFW5eVFYfLGn2iDxyq2gkco5EZDF+OQ&#xA;SxnqDp0JMz8gcfbhR2ciy7GVzWhOPO6svFUqlc70xBc6M+Bjh/VXdXAagq3615fqfXu3+/RP2fP3&#xA;Ot3UVuvrq+lhCSLiFP/KcMZndCiZae8P1ARhNcyVYvSo4T7JEhDcSBcpO3t2snkGsizk/x/KXwAA&#xA;AP//AwBQSwECLQAUAAYACAAAACEAtoM4kv4AAADhAQAAEwAAAAAAAAAAAAAAAAAAAAAAW0NvbnRl&#xA;bnRfVHlwZXNdLnhtbFBLAQItABQABgAIAAAAIQA4/SH/1gAAAJQBAAALAAAAAAAAAAAAAAAAAC8B&#xA;AABfcmVscy8ucmVsc1BLAQItABQABgAIAAAAIQBkzcrdvgMAAMoLAAAOAAAAAAAAAAAAAAAAAC4C&#xA;AABkcnMvZTJvRG9jLnhtbFBLAQItABQABgAIAAAAIQCSA8N14AAAAAsBAAAPAAAAAAAAAAAAAAAA&#xA;ABgGAABkcnMvZG93bnJldi54bWxQSwUGAAAAAAQABADzAAAAJQcAAAAA&#xA;", Document.OfficeXmlNsUri);
-            XmlNode formulasNode = oXMLDocument.CreateElement("formulas", Document.VecotrMarkupLanguageUri);
-            XmlNode pathNode = oXMLDocument.CreateElement("path", Document.VecotrMarkupLanguageUri);
+            XmlNode formulasNode = oXMLDocument.CreateElement("formulas", Document.VectorMarkupLanguageUri);
+            XmlNode pathNode = oXMLDocument.CreateElement("path", Document.VectorMarkupLanguageUri);
             pathNode.AppendNewAttribute(oXMLDocument, "textboxrect", "0,0,1181100,424461");
             pathNode.AppendNewAttribute(oXMLDocument, ConnectTypeAttribute, "custom", Document.OfficeXmlNsUri);
             pathNode.AppendNewAttribute(oXMLDocument, "connectlocs", "0,803;638175,803;1181100,803;1181100,372278;0,372278;0,803", Document.OfficeXmlNsUri);
             pathNode.AppendNewAttribute(oXMLDocument, "connectangles", "0,0,0,0,0,0", Document.OfficeXmlNsUri);
             
-            XmlNode strokeNode = oXMLDocument.CreateElement(TextField.StrokeNode, Document.VecotrMarkupLanguageUri);
+            XmlNode strokeNode = oXMLDocument.CreateElement(TextField.StrokeNode, Document.VectorMarkupLanguageUri);
             strokeNode.AppendNewAttribute(oXMLDocument, TextField.JoinStyleAttribute, TextField.MiterNode);
 
 
-            XmlNode textboxNode = oXMLDocument.CreateElement(TextField.TextboxNode, Document.VecotrMarkupLanguageUri);
+            XmlNode textboxNode = oXMLDocument.CreateElement(TextField.TextboxNode, Document.VectorMarkupLanguageUri);
 
             textboxNode.AppendNewAttribute(oXMLDocument, TextField.StyleAttribute, "mso-next-textbox:#" + strShapeId + ";mso-fit-shape-to-text:t");
             textboxNode.AppendNewAttribute(oXMLDocument, TextField.InsetAttribute, "0,0,0,0");
             XmlNode textboxContentNode = oXMLDocument.CreateElement(TextField.TextboxContentNode, Document.WordMainXmlNsUri);
 
-            XmlNode anchorLogNode = oXMLDocument.CreateElement("anchorlock", Document.OfficeWordXmlNsUri);
+            XmlNode anchorLockNode = oXMLDocument.CreateElement("anchorlock", Document.OfficeWordXmlNsUri);
 
 
             if (string.IsNullOrEmpty(TextContent.Text.Trim()))
@@ -434,14 +434,14 @@ namespace cz.belletix.LibOpenXML.DocxElement
             shapeNode.AppendChild(formulasNode);
             shapeNode.AppendChild(pathNode);
             shapeNode.AppendChild(textboxNode);
-            shapeNode.AppendChild(anchorLogNode);
+            shapeNode.AppendChild(anchorLockNode);
             pictureNode.AppendChild(shapeNode);
             return pictureNode;
         }
 
         private XmlNode CreateShapeNode(XmlDocument oXMLDocument)
         {
-            XmlNode shapeNode = oXMLDocument.CreateElement(TextField.ShapeNode, Document.VecotrMarkupLanguageUri);
+            XmlNode shapeNode = oXMLDocument.CreateElement(TextField.ShapeNode, Document.VectorMarkupLanguageUri);
             shapeNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.IdAttribute));
             shapeNode.Attributes[TextField.IdAttribute].Value = Name;
             shapeNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.StyleAttribute));
@@ -459,7 +459,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
             shapeNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.TypeAttribute));
             shapeNode.Attributes[TextField.TypeAttribute].Value = Id.ToString();
 
-            XmlNode textboxNode = oXMLDocument.CreateElement(TextField.TextboxNode, Document.VecotrMarkupLanguageUri);
+            XmlNode textboxNode = oXMLDocument.CreateElement(TextField.TextboxNode, Document.VectorMarkupLanguageUri);
             textboxNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.InsetAttribute));
             textboxNode.Attributes[TextField.InsetAttribute].Value = "0,0,0,0";
 
@@ -483,7 +483,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
         private XmlNode CreateShapeTypeNode(XmlDocument oXMLDocument)
         {
             XmlNode pathNode;
-            XmlNode shapeTypeNode = oXMLDocument.CreateElement(TextField.ShapeTypeNode, Document.VecotrMarkupLanguageUri);
+            XmlNode shapeTypeNode = oXMLDocument.CreateElement(TextField.ShapeTypeNode, Document.VectorMarkupLanguageUri);
             shapeTypeNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.IdAttribute));
             shapeTypeNode.Attributes[TextField.IdAttribute].Value = Id.ToString();
             shapeTypeNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.CoordinateSizeAttribute));
@@ -492,11 +492,11 @@ namespace cz.belletix.LibOpenXML.DocxElement
             shapeTypeNode.Attributes[TextField.SptAttribute].Value = "202";
             shapeTypeNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.PathNode));
             shapeTypeNode.Attributes[TextField.PathNode].Value = "m,l,21600r21600,l21600,xe";
-            XmlNode strokeNode = oXMLDocument.CreateElement(TextField.StrokeNode, Document.VecotrMarkupLanguageUri);
+            XmlNode strokeNode = oXMLDocument.CreateElement(TextField.StrokeNode, Document.VectorMarkupLanguageUri);
             strokeNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.JoinStyleAttribute));
             strokeNode.Attributes[TextField.JoinStyleAttribute].Value = TextField.MiterNode;
             
-            pathNode = oXMLDocument.CreateElement(TextField.PathNode, Document.VecotrMarkupLanguageUri);
+            pathNode = oXMLDocument.CreateElement(TextField.PathNode, Document.VectorMarkupLanguageUri);
             pathNode.Attributes.Append(oXMLDocument.CreateAttribute(TextField.GradientShapeOkAttribute));
             pathNode.Attributes[TextField.GradientShapeOkAttribute].Value = "t";
 

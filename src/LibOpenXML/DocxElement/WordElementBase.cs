@@ -18,10 +18,10 @@ namespace cz.belletix.LibOpenXML.DocxElement
             return (FontPixelWidth * 2).ToString();
         }
 
-        protected virtual string GetWordHorizontalAlignment(HorizontalAlignmentType AligntType)
+        protected virtual string GetWordHorizontalAlignment(HorizontalAlignmentType AlignType)
         {
             string strHA = string.Empty;
-            switch (AligntType)
+            switch (AlignType)
             {
                 case HorizontalAlignmentType.Block:
                     strHA = "both";

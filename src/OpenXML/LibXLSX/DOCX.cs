@@ -196,14 +196,14 @@ namespace cz.belletix.OpenXML.LibXLSX
         {
             int i = 0;
             string sFN;
-            List<XmlDocument> oXDocument = new List<XmlDocument>();
+            List<XmlDocument> oFootersXDocument = new List<XmlDocument>();
             while (!string.IsNullOrEmpty(sFN = GetFooterFN(i)))
             {
-                oXDocument.Add(XmlFile(sFN));
+                oFootersXDocument.Add(XmlFile(sFN));
                 i++;
             }
 
-            XdFooters = oXDocument.ToArray();
+            XdFooters = oFootersXDocument.ToArray();
 
             i = 0;
             List<XmlDocument> oHeadersXDocument = new List<XmlDocument>();
@@ -285,9 +285,9 @@ namespace cz.belletix.OpenXML.LibXLSX
         public void Substitute(Dictionary<string, string> subtitutions)
         {
             XmlNodeList xnTs;
-            foreach (XmlDocument header in XdNonEmpty)
+            foreach (XmlDocument xdPart in XdNonEmpty)
             {
-                xnTs = XmlDocSelectNodes(header, "//w:t[contains(text(),'#')]");
+                xnTs = XmlDocSelectNodes(xdPart, "//w:t[contains(text(),'#')]");
                 foreach (XmlNode xnT in xnTs)
                 {
                     foreach (var k in subtitutions.Keys)
@@ -708,9 +708,9 @@ namespace cz.belletix.OpenXML.LibXLSX
                         if (t.pageBreakAfter)
                         {
                             XmlElement pb = XdDocument.CreateElement("w:br", NS_W);
-                            XmlAttribute brTypeColumn = XdDocument.CreateAttribute("type", NS_W);
-                            brTypeColumn.Value = "page";
-                            pb.Attributes.Append(brTypeColumn);
+                            XmlAttribute brTypePage = XdDocument.CreateAttribute("type", NS_W);
+                            brTypePage.Value = "page";
+                            pb.Attributes.Append(brTypePage);
                             xeR.AppendChild(pb);
                         }
 
@@ -871,9 +871,9 @@ namespace cz.belletix.OpenXML.LibXLSX
                         if (t.pageBreakAfter)
                         {
                             XmlElement pb = XdDocument.CreateElement("w:br", NS_W);
-                            XmlAttribute brTypeColumn = XdDocument.CreateAttribute("type", NS_W);
-                            brTypeColumn.Value = "page";
-                            pb.Attributes.Append(brTypeColumn);
+                            XmlAttribute brTypePage = XdDocument.CreateAttribute("type", NS_W);
+                            brTypePage.Value = "page";
+                            pb.Attributes.Append(brTypePage);
                             xeR.AppendChild(pb);
                         }
 
@@ -1014,12 +1014,12 @@ namespace cz.belletix.OpenXML.LibXLSX
         private void FillTableColumns(XmlNode row, object[] values)
         {
             XmlNodeList cellsX = XmlDocSelectNodes(row, "w:tc");
-            int cellTreshold = 0;
+            int valueIndex = 0;
             for (int i = 0; i < cellsX.Count; i++)
             {
                 XmlNode gridSpan = this.XmlDocSelectSingleNode(cellsX[i], "w:tcPr/w:gridSpan");
                 XmlNode texty = this.XmlDocSelectSingleNode(cellsX[i], "w:p/w:r/w:t");
-                var v = values[cellTreshold];
+                var v = values[valueIndex];
                 if (v is string[])
                 {
                     //multirows content
@@ -1038,11 +1038,11 @@ namespace cz.belletix.OpenXML.LibXLSX
                 //colspan support
                 if (gridSpan != null)
                 {
-                    cellTreshold += Convert.ToInt32(gridSpan.Attributes["w:val"].Value);
+                    valueIndex += Convert.ToInt32(gridSpan.Attributes["w:val"].Value);
                 }
                 else
                 {
-                    cellTreshold++;
+                    valueIndex++;
                 }
             }
         }
@@ -1904,8 +1904,8 @@ namespace cz.belletix.OpenXML.LibXLSX
 
             //insert after last rel
             //add it to end
-            XmlNode rels3 = XmlDocSelectSingleNode(this.RootWordRels, @"/rr:Relationships");
-            rels3.AppendChild(xCopy);
+            XmlNode xRels = XmlDocSelectSingleNode(this.RootWordRels, @"/rr:Relationships");
+            xRels.AppendChild(xCopy);
 
             XmlDocWriteToFile(this.RootWordRels, @"word/_rels/document.xml.rels");
 
@@ -1919,7 +1919,7 @@ namespace cz.belletix.OpenXML.LibXLSX
         /// <param name="oldIdRel"></param>
         /// <param name="newIdRel"></param>
         /// <returns></returns>
-        private string CopyFooternoteHyperlink(DOCX docFrom, string oldIdRel, string newIdRel)
+        private string CopyFootnoteHyperlink(DOCX docFrom, string oldIdRel, string newIdRel)
         {
             XmlNode xRel = docFrom.GetRelationship(oldIdRel, docFrom.RootFooterWordRels);
 
@@ -1939,8 +1939,8 @@ namespace cz.belletix.OpenXML.LibXLSX
 
             //insert after last rel
             //add it to end
-            XmlNode rels3 = XmlDocSelectSingleNode(this.RootFooterWordRels, @"/rr:Relationships");
-            rels3.AppendChild(xCopy);
+            XmlNode xRels = XmlDocSelectSingleNode(this.RootFooterWordRels, @"/rr:Relationships");
+            xRels.AppendChild(xCopy);
 
             XmlDocWriteToFile(this.RootFooterWordRels, @"word/_rels/footnotes.xml.rels");
 
@@ -1971,13 +1971,13 @@ namespace cz.belletix.OpenXML.LibXLSX
             {
                 //copy hyperlinks in the original footnote
                 a = xnHyperlink.Attributes["r:id"];
-                CopyFooternoteHyperlink(docFrom, a.Value, a.Value);
+                CopyFootnoteHyperlink(docFrom, a.Value, a.Value);
             }
 
             //insert after last rel
             //add it to end
-            XmlNode rels3 = XmlDocSelectSingleNode(this.RootWordFootnotes, @"/w:footnotes");
-            rels3.AppendChild(xCopy);
+            XmlNode xFootnotes = XmlDocSelectSingleNode(this.RootWordFootnotes, @"/w:footnotes");
+            xFootnotes.AppendChild(xCopy);
 
             XmlDocWriteToFile(this.RootWordFootnotes, @"word/footnotes.xml");
 
@@ -2014,8 +2014,8 @@ namespace cz.belletix.OpenXML.LibXLSX
 
             //insert after last rel
             //add it to end
-            XmlNode rels3 = XmlDocSelectSingleNode(RootWordRels, @"/rr:Relationships");
-            rels3.AppendChild(xCopy);
+            XmlNode xRels = XmlDocSelectSingleNode(RootWordRels, @"/rr:Relationships");
+            xRels.AppendChild(xCopy);
 
             XmlDocWriteToFile(RootWordRels, @"word/_rels/document.xml.rels");
 
@@ -2026,9 +2026,9 @@ namespace cz.belletix.OpenXML.LibXLSX
         public byte[] GetFileContent(string name)
         {
             BinaryReader br = new BinaryReader(File.Open(GetWordPartPath(name), FileMode.Open));
-            byte[] zipData = br.ReadBytes((int)br.BaseStream.Length);
+            byte[] fileData = br.ReadBytes((int)br.BaseStream.Length);
             br.Close();
-            return zipData;
+            return fileData;
         }
 
         private string GetWordPartPath(string name)
