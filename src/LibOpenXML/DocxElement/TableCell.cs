@@ -176,9 +176,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
         /// <returns>'TRUE' in case successfull, 'FALSE' error occurred .</returns>
         public bool CheckFormatAndContent()
         {
-            bool bOK = true;
-
-            return bOK;
+            return true;
         }
 
         /// <summary>
@@ -192,7 +190,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
             XmlNode oBorderBottomNode, oBorderLeftNode, oBorderRightNode, oBorderTopNode, oBorderNode, oCellNode, oColSpanNode, oPaddingNode,
                 oPaddingBottomNode, oPaddingLeftNode, oPaddingRightNode, oPaddingTopNode, oTableCellPropertyNode, oVAlignNode, oTableCellWidthNode;
 
-            oCellNode = XMLDocumentObject.CreateElement(TableCell.CellNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+            oCellNode = XMLDocumentObject.CreateElement(TableCell.CellNode, Word2006XMLNs);
             
             oColSpanNode = null;
 
@@ -208,13 +206,13 @@ namespace cz.belletix.LibOpenXML.DocxElement
             oPaddingRightNode = null;
             oPaddingTopNode = null;
 
-            oTableCellPropertyNode = XMLDocumentObject.CreateElement(TableCell.CellPropertyNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-            oTableCellWidthNode = XMLDocumentObject.CreateElement(TableCell.WidthNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+            oTableCellPropertyNode = XMLDocumentObject.CreateElement(TableCell.CellPropertyNode, Word2006XMLNs);
+            oTableCellWidthNode = XMLDocumentObject.CreateElement(TableCell.WidthNode, Word2006XMLNs);
 
             if (this.ColSpan > 1)
             {
-                oColSpanNode = XMLDocumentObject.CreateElement(TableCell.GridSpanNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oColSpanNode.Attributes.Append(XMLDocumentObject.CreateAttribute(TableCell.ColSpanAttribute, "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
+                oColSpanNode = XMLDocumentObject.CreateElement(TableCell.GridSpanNode, Word2006XMLNs);
+                oColSpanNode.Attributes.Append(XMLDocumentObject.CreateAttribute(TableCell.ColSpanAttribute, Word2006XMLNs));
                 oColSpanNode.Attributes[TableCell.ColSpanAttribute].Value = this.ColSpan.ToString();
             }
 
@@ -222,11 +220,11 @@ namespace cz.belletix.LibOpenXML.DocxElement
                 (this.BorderWidthRight > 0) || (this.BorderWidthTop > 0);
             if (fSomeBorder)
             {
-                oBorderBottomNode = XMLDocumentObject.CreateElement("bottom", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oBorderLeftNode = XMLDocumentObject.CreateElement("left", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oBorderRightNode = XMLDocumentObject.CreateElement("right", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oBorderNode = XMLDocumentObject.CreateElement(TableCell.BordersNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oBorderTopNode = XMLDocumentObject.CreateElement("top", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+                oBorderBottomNode = XMLDocumentObject.CreateElement("bottom", Word2006XMLNs);
+                oBorderLeftNode = XMLDocumentObject.CreateElement("left", Word2006XMLNs);
+                oBorderRightNode = XMLDocumentObject.CreateElement("right", Word2006XMLNs);
+                oBorderNode = XMLDocumentObject.CreateElement(TableCell.BordersNode, Word2006XMLNs);
+                oBorderTopNode = XMLDocumentObject.CreateElement("top", Word2006XMLNs);
 
                 this.SetAttributesForTableCellBorderNode(ref oBorderBottomNode, XMLDocumentObject, this.BorderWidthBottom);
                 this.SetAttributesForTableCellBorderNode(ref oBorderLeftNode, XMLDocumentObject, this.BorderWidthLeft);
@@ -237,11 +235,11 @@ namespace cz.belletix.LibOpenXML.DocxElement
             fSomePadding = (this.PaddingBottom > 0) || (this.PaddingLeft > 0) || (this.PaddingRight > 0) || (this.PaddingTop > 0);
             if (fSomePadding)
             {
-                oPaddingNode = XMLDocumentObject.CreateElement(TableCell.PaddingCellNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oPaddingBottomNode = XMLDocumentObject.CreateElement("bottom", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oPaddingLeftNode = XMLDocumentObject.CreateElement("left", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oPaddingRightNode = XMLDocumentObject.CreateElement("right", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oPaddingTopNode = XMLDocumentObject.CreateElement("top", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+                oPaddingNode = XMLDocumentObject.CreateElement(TableCell.PaddingCellNode, Word2006XMLNs);
+                oPaddingBottomNode = XMLDocumentObject.CreateElement("bottom", Word2006XMLNs);
+                oPaddingLeftNode = XMLDocumentObject.CreateElement("left", Word2006XMLNs);
+                oPaddingRightNode = XMLDocumentObject.CreateElement("right", Word2006XMLNs);
+                oPaddingTopNode = XMLDocumentObject.CreateElement("top", Word2006XMLNs);
 
                 this.SetAttributesForTableCellPaddingNode(ref oPaddingBottomNode, XMLDocumentObject, this.PaddingBottom);
                 this.SetAttributesForTableCellPaddingNode(ref oPaddingLeftNode, XMLDocumentObject, this.PaddingLeft);
@@ -251,8 +249,8 @@ namespace cz.belletix.LibOpenXML.DocxElement
 
             if (this.VerticalAlignment != VerticalAlignmentType.None)
             {
-                oVAlignNode = XMLDocumentObject.CreateElement(TableCell.VAlignNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oVAlignNode.Attributes.Append(XMLDocumentObject.CreateAttribute(TableCell.ColSpanAttribute, "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
+                oVAlignNode = XMLDocumentObject.CreateElement(TableCell.VAlignNode, Word2006XMLNs);
+                oVAlignNode.Attributes.Append(XMLDocumentObject.CreateAttribute(TableCell.ColSpanAttribute, Word2006XMLNs));
                 oVAlignNode.Attributes[TableCell.ColSpanAttribute].Value = this.GetWordVerticalAlignment(this.VerticalAlignment);
             }
             else
@@ -260,8 +258,8 @@ namespace cz.belletix.LibOpenXML.DocxElement
                 oVAlignNode = null;
             }
 
-            oTableCellWidthNode.Attributes.Append(XMLDocumentObject.CreateAttribute("type", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
-            oTableCellWidthNode.Attributes.Append(XMLDocumentObject.CreateAttribute("w", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
+            oTableCellWidthNode.Attributes.Append(XMLDocumentObject.CreateAttribute("type", Word2006XMLNs));
+            oTableCellWidthNode.Attributes.Append(XMLDocumentObject.CreateAttribute("w", Word2006XMLNs));
             oTableCellWidthNode.Attributes["type"].Value = "pct";
             oTableCellWidthNode.Attributes["w"].Value =
                 this.GetPercentValue(this.ParentRow.GetCellWidthInPercent(this));
@@ -333,8 +331,8 @@ namespace cz.belletix.LibOpenXML.DocxElement
         /// <param name="intPadding">Size of padding.</param>
         private void SetAttributesForTableCellPaddingNode(ref XmlNode oPaddingNode, XmlDocument oXMLDocument, int intPadding)
         {
-            oPaddingNode.Attributes.Append(oXMLDocument.CreateAttribute("w", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
-            oPaddingNode.Attributes.Append(oXMLDocument.CreateAttribute("type", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
+            oPaddingNode.Attributes.Append(oXMLDocument.CreateAttribute("w", Word2006XMLNs));
+            oPaddingNode.Attributes.Append(oXMLDocument.CreateAttribute("type", Word2006XMLNs));
 
             oPaddingNode.Attributes["w"].Value = this.GetWordUnitValue(intPadding);
             oPaddingNode.Attributes["type"].Value = "dxa";

@@ -200,14 +200,14 @@ namespace cz.belletix.LibOpenXML.DocxElement
             int intHeightValue;
             XmlNode oHeightNode, oRowNode, oTableRowPropertyNode;
 
-            oRowNode = XMLDocumentObject.CreateElement(TableRow.RowNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+            oRowNode = XMLDocumentObject.CreateElement(TableRow.RowNode, Word2006XMLNs);
 
             intHeightValue = this.GetHeight();
             if (intHeightValue > 0)
             {
-                oTableRowPropertyNode = XMLDocumentObject.CreateElement(TableRow.RowPropertyNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oHeightNode = XMLDocumentObject.CreateElement(TableRow.RowHeightNode, "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-                oHeightNode.Attributes.Append(XMLDocumentObject.CreateAttribute("val", "http://schemas.openxmlformats.org/wordprocessingml/2006/main"));
+                oTableRowPropertyNode = XMLDocumentObject.CreateElement(TableRow.RowPropertyNode, Word2006XMLNs);
+                oHeightNode = XMLDocumentObject.CreateElement(TableRow.RowHeightNode, Word2006XMLNs);
+                oHeightNode.Attributes.Append(XMLDocumentObject.CreateAttribute("val", Word2006XMLNs));
                 oHeightNode.Attributes["val"].Value = intHeightValue.ToString();
             }
             else

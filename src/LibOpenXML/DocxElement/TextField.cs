@@ -1,6 +1,5 @@
 using cz.belletix.OpenXML.LibXLSX;
 using System;
-using System.Linq;
 using System.Xml;
 
 namespace cz.belletix.LibOpenXML.DocxElement
@@ -146,9 +145,7 @@ namespace cz.belletix.LibOpenXML.DocxElement
         /// <returns>Element</returns>
         public XmlNode CreateWordTextFieldNode(XmlDocument XMLDocumentObject)
         {
-            XmlNode pictureNode = CreatePict(XMLDocumentObject);
-
-            return pictureNode;
+            return CreatePict(XMLDocumentObject);
         }
 
         private XmlNode CreateChoiceNode(XmlDocument oXMLDocument)

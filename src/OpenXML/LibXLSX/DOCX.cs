@@ -597,8 +597,7 @@ namespace cz.belletix.OpenXML.LibXLSX
                             var bookmarkNodes = docBookmark.GetBookmarkNodes(t.bookmarkBefore);
                             foreach (var n in bookmarkNodes)
                             {
-                                var copyNode = CopyNode(XdDocument, n as XmlNode);
-                                xeR.AppendChild(copyNode);
+                                xeR.AppendChild(CopyNode(XdDocument, n as XmlNode));
                             }
                         }
 
@@ -682,8 +681,7 @@ namespace cz.belletix.OpenXML.LibXLSX
                             var bookmarkNodes = docBookmark.GetBookmarkNodes(t.bookmarkAfter);
                             foreach (var n in bookmarkNodes)
                             {
-                                var copyNode = CopyNode(XdDocument, n as XmlNode);
-                                xeR.AppendChild(copyNode);
+                                xeR.AppendChild(CopyNode(XdDocument, n as XmlNode));
                             }
                         }
 
@@ -1367,9 +1365,9 @@ namespace cz.belletix.OpenXML.LibXLSX
             {
                 XmlNode textNode = this.XmlDocSelectSingleNode(n, "./w:tc/w:p/w:r/w:t");
                 if (textNode != null && textNode.NodeType == XmlNodeType.Element &&
-                    !string.IsNullOrEmpty(((XmlElement)textNode).InnerText))
+                    !string.IsNullOrEmpty(textNode.InnerText))
                 {
-                    string text = ((XmlElement)textNode).InnerText.Trim();
+                    string text = textNode.InnerText.Trim();
                     if (text.Length > 2 && text[0] == '#' && text[text.Length - 1] == '#')
                     {
                         arTemplates.Add(text.Substring(1, text.Length - 2));
@@ -1750,7 +1748,7 @@ namespace cz.belletix.OpenXML.LibXLSX
 
         public void InsertImage(string Bookmark, string placemark, byte[] imageData)
         {
-            InsertImage(null as DOCX, Bookmark, placemark, imageData);
+            InsertImage(null, Bookmark, placemark, imageData);
         }
 
         /// <summary>
@@ -1809,7 +1807,7 @@ namespace cz.belletix.OpenXML.LibXLSX
 
         public void InsertImage(string Bookmark, string placemark, byte[] imageData, double width, double height)
         {
-            InsertImage(null as DOCX, Bookmark, placemark, imageData, width, height);
+            InsertImage(null, Bookmark, placemark, imageData, width, height);
         }
 
         private string CopyImage(DOCX docFrom, string IdRel, byte[] imgData)
@@ -1966,11 +1964,10 @@ namespace cz.belletix.OpenXML.LibXLSX
             xCopy.Attributes["w:id"].Value = newId;
 
             XmlNodeList footNodeList = XmlDocSelectNodes(xFn, ".//w:hyperlink");
-            XmlAttribute a = null;
             foreach (XmlNode xnHyperlink in footNodeList)
             {
                 //copy hyperlinks in the original footnote
-                a = xnHyperlink.Attributes["r:id"];
+                XmlAttribute a = xnHyperlink.Attributes["r:id"];
                 CopyFootnoteHyperlink(docFrom, a.Value, a.Value);
             }
 
@@ -2009,7 +2006,7 @@ namespace cz.belletix.OpenXML.LibXLSX
 
             //updating Content Types for desired extension
             string target = xCopy.Attributes["Target"].Value;
-            FileInfo fi = new FileInfo(TempDirName + @"/word" + @"/" + target);
+            FileInfo fi = new FileInfo(TempDirName + @"/word/" + target);
             CopyContentType(docFrom, fi.Extension.Replace(".", string.Empty));
 
             //insert after last rel
@@ -2033,8 +2030,8 @@ namespace cz.belletix.OpenXML.LibXLSX
 
         private string GetWordPartPath(string name)
         {
-            string baseDir = Path.GetFullPath(TempDirName + @"/word" + @"/");
-            string fullPath = Path.GetFullPath(TempDirName + @"/word" + @"/" + name);
+            string baseDir = Path.GetFullPath(TempDirName + @"/word/");
+            string fullPath = Path.GetFullPath(TempDirName + @"/word/" + name);
             if (!fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
             {
                 throw new ArgumentException("Part name points outside of the word folder.", "name");
@@ -2052,7 +2049,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             }
 
             BinaryWriter bw = new BinaryWriter(
-                    File.Open(TempDirName + @"/word" + @"/" + wordSubfolder + @"/" + name, FileMode.CreateNew));
+                    File.Open(TempDirName + @"/word/" + wordSubfolder + @"/" + name, FileMode.CreateNew));
             bw.Write(data);
             bw.Flush();
             bw.Close();

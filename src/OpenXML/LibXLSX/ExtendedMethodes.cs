@@ -53,22 +53,22 @@ namespace cz.belletix.OpenXML.LibXLSX
         {
             XmlNamespaceManager nsMgr = new XmlNamespaceManager(nt);
 
-            nsMgr.AddNamespace("w", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+            nsMgr.AddNamespace("w", DOCX.NS_W);
 
-            nsMgr.AddNamespace("v", "urn:schemas-microsoft-com:vml");
+            nsMgr.AddNamespace("v", DOCX.NS_V);
 
             // and o is defined in the OpenXML for VML markup
 
-            nsMgr.AddNamespace("o", "urn:schemas-microsoft-com:office:office");
-            nsMgr.AddNamespace("ct", "http://schemas.openxmlformats.org/package/2006/content-types");
-            nsMgr.AddNamespace("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
-            nsMgr.AddNamespace("rr", "http://schemas.openxmlformats.org/package/2006/relationships");
-            nsMgr.AddNamespace("a", "http://schemas.openxmlformats.org/drawingml/2006/main");
-            nsMgr.AddNamespace("wp", "http://schemas.openxmlformats.org/drawingml/2006/wordprocessingDrawing");
-            nsMgr.AddNamespace("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
-            nsMgr.AddNamespace("wps", "http://schemas.microsoft.com/office/word/2010/wordprocessingShape");
-            nsMgr.AddNamespace("w10", "urn:schemas-microsoft-com:office:word");
-            nsMgr.AddNamespace("wp14", "http://schemas.microsoft.com/office/word/2010/wordprocessingDrawing");
+            nsMgr.AddNamespace("o", DOCX.NS_O);
+            nsMgr.AddNamespace("ct", DOCX.NS_CT);
+            nsMgr.AddNamespace("r", DOCX.NS_R);
+            nsMgr.AddNamespace("rr", DOCX.NS_RR);
+            nsMgr.AddNamespace("a", DOCX.NS_A);
+            nsMgr.AddNamespace("wp", DOCX.NS_WP);
+            nsMgr.AddNamespace("mc", DOCX.NS_MC);
+            nsMgr.AddNamespace("wps", DOCX.NS_WPS);
+            nsMgr.AddNamespace("w10", DOCX.NS_W10);
+            nsMgr.AddNamespace("wp14", DOCX.NS_WP14);
             return nsMgr;
         }
         public static TextField GetTextFieldById(this List<TextField> MyObject, int ActualId)
@@ -106,7 +106,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             XmlNode xnPPr = MyObject.XmlDocSelectSingleNode(xnPm, "w:pPr");
             if (xnPPr == null)
             {
-                xnPPr = XdDocument.CreateElement("w:pPr", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+                xnPPr = XdDocument.CreateElement("w:pPr", DOCX.NS_W);
                 xnPm.InsertBefore(xnPPr, xnPm.FirstChild);
             }
             return xnPPr;
@@ -118,8 +118,8 @@ namespace cz.belletix.OpenXML.LibXLSX
             {
                 xnPPr.RemoveChild(xnPPr.FirstChild);
             }
-            XmlElement Elem = XdDocument.CreateElement("w:pStyle", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
-            XmlAttribute Att = XdDocument.CreateAttribute("w:val", "http://schemas.openxmlformats.org/wordprocessingml/2006/main");
+            XmlElement Elem = XdDocument.CreateElement("w:pStyle", DOCX.NS_W);
+            XmlAttribute Att = XdDocument.CreateAttribute("w:val", DOCX.NS_W);
             Att.Value = StyleName;
             Elem.Attributes.Append(Att);
             xnPPr.AppendChild(Elem);

@@ -29,7 +29,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             XmlNodeList nlShared = this.XmlDocSelectNodes(XdShared, "/main:sst/main:si");
             for (int i = 0; i < nlShared.Count; i++)
             {
-                XmlElement t = (XmlElement)nlShared[i]["t"];
+                XmlElement t = nlShared[i]["t"];
                 if (t != null)
                 {
                     SdSharedStrings[t.InnerText] = i.ToString();
@@ -136,7 +136,7 @@ namespace cz.belletix.OpenXML.LibXLSX
             }
             // find target
             string sRid = nod.Attributes["r:id"].Value;
-            string FileName = "xl//" + this.XmlDocSelectString(WorkBookRels, "/rr:Relationships/rr:Relationship[@Id=\"" + sRid + "\"]/@Target");
+            string FileName = "xl/" + this.XmlDocSelectString(WorkBookRels, "/rr:Relationships/rr:Relationship[@Id=\"" + sRid + "\"]/@Target");
             return FileName;
         }
         private string GetRelationFN(string FN)
